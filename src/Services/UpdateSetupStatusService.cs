@@ -1,0 +1,49 @@
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+using TorsaNor.InnovativeResource;
+using TorsaNor.Utilities;
+using Xamarin.Essentials;
+
+namespace TorsaNor.Services
+{
+    /// <summary>
+    /// This class implements the Update Setup Status Service
+    /// </summary>
+    public static class UpdateSetupStatusService
+    {
+        /// <summary>
+        /// Sends the request and gets Account Setup Status in return
+        /// </summary>
+        /// <param name="postData">Post API data.</param>
+        public static async Task<string> PutUpdateSetupStatus(MultipartFormDataContent postData)
+        {
+            // Stays empty when one of the caught exception types is thrown.
+            string objresult = string.Empty;
+            try
+            {
+                // Falls back to the ZeroValue resource when no API parameter is stored, so the
+                // request is still sent.
+                var apiParameterValue = Preferences.Get(InnovativeResource.APIParameter, InnovativeResource.ZeroValue);
+                // The stored parameter sits between the two UpdateCompetesetupUrlKey parts in the
+                // path.
+                var putUrl = new Uri(InnovativeResource.URI + InnovativeResource.UpdateCompetesetupUrlKey1 + apiParameterValue + InnovativeResource.UpdateCompetesetupUrlKey2);
+                var putAccountSetupStatus = await CommonAPIService.PutServiceRequest(postData, putUrl).ConfigureAwait(true);
+                // The raw response is returned without a status check.
+                objresult = putAccountSetupStatus;
+                return objresult;
+            }
+            catch (NullReferenceException ex)
+            {
+                // Other exception types are not caught and reach the caller.
+                HandleException.GlobalError(ex);
+                return objresult;
+            }
+            catch (InvalidOperationException ex)
+            {
+                HandleException.GlobalError(ex);
+                return objresult;
+            }
+        }
+    }
+}
