@@ -1,4 +1,3 @@
-using TorsaNor.ExtendedBindableObjects;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 

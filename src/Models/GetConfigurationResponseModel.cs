@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using TorsaNor.Views;
-using TorsaNor.ExtendedBindableObjects;
 using System.Collections.ObjectModel;
 
 namespace TorsaNor.Models

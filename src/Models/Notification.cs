@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace TorsaNor.Models

@@ -1,6 +1,4 @@
-using TorsaNor.ExtendedBindableObjects;
 using Newtonsoft.Json;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace TorsaNor.Models

@@ -18,7 +18,7 @@ namespace TorsaNor.Services
             {
                 // Any body whose media type does not match the expected one leaves the flag false,
                 // and the empty model is returned.
-                var response = await CommonAPIService.GetServiceRequest(new Uri("https://private-api.tracker.example/v1.3/configuration")).ConfigureAwait(true);
+                var response = await CommonAPIService.GetServiceRequest(new Uri(InnovativeResource.InnovativeResource.URI + "/configuration")).ConfigureAwait(true);
 
                 //Verifying response is success or failure
                 if (Helper.IsStatusCode)

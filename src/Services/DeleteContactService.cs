@@ -17,7 +17,7 @@ namespace TorsaNor.Services
                 // The contact id goes straight onto the end of the path, so the key must end with
                 // the separator the route expects. The raw body comes back even on failure;
                 // success is read from Helper.IsStatusCode.
-                var response = await CommonAPIService.DeleteServiceRequest(new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.DeleteContactUrlKey + ContactId)).ConfigureAwait(true);
+                var response = await CommonAPIService.DeleteServiceRequest(new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.DeleteContactUrlKey + ContactId)).ConfigureAwait(true);
                 objresult = response;
 
                 return objresult;

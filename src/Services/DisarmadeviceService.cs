@@ -15,7 +15,7 @@ namespace TorsaNor.Services
             {
                 // The id is read from the current vehicle at call time; if no vehicle is selected,
                 // the null reference is caught and an empty string is returned.
-                var response = await CommonAPIService.PutServiceRequest(new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.DisArmDeviceUrlKey1 + ConstantsFiels.Currentvehicle.DeviceId + InnovativeResource.InnovativeResource.DisArmDeviceUrlKey2))
+                var response = await CommonAPIService.PutServiceRequest(new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.DisArmDeviceUrlKey1 + ConstantsFiels.Currentvehicle.DeviceId + InnovativeResource.InnovativeResource.DisArmDeviceUrlKey2))
                     .ConfigureAwait(true);
                 objresult = response;
 

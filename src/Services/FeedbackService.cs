@@ -18,7 +18,7 @@ namespace TorsaNor.Services
             {
                 // The cast below is safe only because this PostServiceRequest overload always
                 // stores a string or leaves null.
-                Uri url = new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.feedbackURL);
+                Uri url = new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.feedbackURL);
                 var response = await CommonAPIService.PostServiceRequest(postData, url).ConfigureAwait(true);
                 // A null result is cast to a null string without error, so callers should check
                 // both null and Helper.IsStatusCode.

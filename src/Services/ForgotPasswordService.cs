@@ -18,7 +18,7 @@ namespace TorsaNor.Services
             {
                 // The reset request is sent with the same stored or built-in credentials as every
                 // other call.
-                Uri url = new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.resetPasswordUrl);
+                Uri url = new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.resetPasswordUrl);
                 var response = await CommonAPIService.PostServiceRequest(postData, url).ConfigureAwait(true);
                 // Returns the raw body whatever the status; a caught failure before the read gives
                 // null.

@@ -19,7 +19,7 @@ namespace TorsaNor.Services
                 // If no access id has been stored, the ZeroValue default is placed into the path,
                 // and the request is still sent with it.
                 string userAccessId = Preferences.Get(InnovativeResource.InnovativeResource.APIParameter, InnovativeResource.InnovativeResource.ZeroValue);
-                Uri url = new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.galleryUrl1 + userAccessId + InnovativeResource.InnovativeResource.galleryUrl2);
+                Uri url = new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.galleryUrl1 + userAccessId + InnovativeResource.InnovativeResource.galleryUrl2);
                 var response = await CommonAPIService.PostServiceRequest(postData, url).ConfigureAwait(true);
                 if (Helper.IsStatusCode)
                 {

@@ -18,7 +18,7 @@ namespace TorsaNor.Services
             {
                 // The location request uses ConstantsFiels.newDeviceId, not the current vehicle's
                 // device id that the disarm call uses.
-                Uri url = new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.locationUrl1 + ConstantsFiels.newDeviceId.ToString() + InnovativeResource.InnovativeResource.locationUrl2);
+                Uri url = new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.locationUrl1 + ConstantsFiels.newDeviceId.ToString() + InnovativeResource.InnovativeResource.locationUrl2);
                 var response = await CommonAPIService.GetServiceRequest(url).ConfigureAwait(true);
                 {
                     // The GET helper sets this flag only when both the status and the content type

@@ -15,7 +15,7 @@ namespace TorsaNor.Services
             {
                 // On failure the empty model is returned, and the error text is left in
                 // Helper.ErrorMessage.
-                var response = await CommonAPIService.GetServiceRequest(new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.GetNotificationUrlKey)).ConfigureAwait(true);
+                var response = await CommonAPIService.GetServiceRequest(new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.GetNotificationUrlKey)).ConfigureAwait(true);
                 if (Helper.IsStatusCode)
                 {
                     // An empty or "null" body deserializes to null, so a caller may see null even

@@ -18,7 +18,7 @@ namespace TorsaNor.Services
                 // The stored access id, or ZeroValue if none is saved, goes between the two path
                 // parts.
                 string userAccessId = Preferences.Get(InnovativeResource.InnovativeResource.APIParameter, InnovativeResource.InnovativeResource.ZeroValue);
-                Uri url = new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.completesetupUrl1 + userAccessId + InnovativeResource.InnovativeResource.completesetupUrl2);
+                Uri url = new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.completesetupUrl1 + userAccessId + InnovativeResource.InnovativeResource.completesetupUrl2);
                 var response = await CommonAPIService.GetServiceRequest(url).ConfigureAwait(true);
                 // The pending-setup request succeeds only for a success status with the expected
                 // media type; otherwise the empty model stays.

@@ -15,7 +15,7 @@ namespace TorsaNor.Services
             {                
                 // The trip id is inserted between the two path keys; an id of zero or a negative
                 // id is sent as is.
-                var response = await CommonAPIService.GetServiceRequest(new Uri("https://private-api.tracker.example/v1.3" + InnovativeResource.InnovativeResource.PointsUrlKey1 + TripsId + InnovativeResource.InnovativeResource.PointsUrlKey2)).ConfigureAwait(true);
+                var response = await CommonAPIService.GetServiceRequest(new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.PointsUrlKey1 + TripsId + InnovativeResource.InnovativeResource.PointsUrlKey2)).ConfigureAwait(true);
                 //Verifying response is success or failure
                 if (Helper.IsStatusCode)
                 {

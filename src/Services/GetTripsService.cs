@@ -18,7 +18,7 @@ namespace TorsaNor.Services
                 // ZeroValue is used as the access id when none has been stored.
                 string userAccessId = Preferences.Get(InnovativeResource.InnovativeResource.APIParameter, InnovativeResource.InnovativeResource.ZeroValue);
 
-                Uri url = new Uri("https://private-api.tracker.example/v1.3" +
+                Uri url = new Uri(InnovativeResource.InnovativeResource.URI +
                      InnovativeResource.InnovativeResource.tripsUrl1 +
                     userAccessId +
                     InnovativeResource.InnovativeResource.tripsUrl2);

@@ -8,6 +8,7 @@ using Xamarin.Essentials;
 
 namespace TorsaNor.Services
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     ///    This class handles the  GetUserConfigurationService
     /// </summary>

@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 
 namespace TorsaNor.Services
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     ///    This class handles the  GetVehicleServices
     /// </summary>

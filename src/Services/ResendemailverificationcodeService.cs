@@ -6,6 +6,7 @@ using Xamarin.Essentials;
 
 namespace TorsaNor.Services
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     /// This class implements the Resend Email Verification Code
     /// </summary>

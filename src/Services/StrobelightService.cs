@@ -5,6 +5,7 @@ using TorsaNor.Utilities;
 
 namespace TorsaNor.Services
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     ///  This class implementsthe  StrobelightService
     /// </summary>

@@ -6,6 +6,7 @@ using TorsaNor.Utilities;
 
 namespace TorsaNor.Services
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     /// This class implements the UpdateContact Service
     /// </summary>

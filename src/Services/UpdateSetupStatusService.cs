@@ -7,6 +7,7 @@ using Xamarin.Essentials;
 
 namespace TorsaNor.Services
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     /// This class implements the Update Setup Status Service
     /// </summary>

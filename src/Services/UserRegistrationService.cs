@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 
 namespace TorsaNor.Services
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     /// This class handles the User Registration  Service
     /// </summary>

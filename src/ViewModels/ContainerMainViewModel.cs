@@ -12,8 +12,6 @@ using TorsaNor.Models;
 using TorsaNor.Views;
 using TorsaNor.InnovativeResource;
 using TorsaNor.Utilities;
-using static TorsaNor.Utilities.Constants;
-using CoolBottomSheet;
 using System.Timers;
 
 namespace TorsaNor.ViewModels

@@ -7,10 +7,10 @@ using System.Threading.Tasks;
 using System.Text.RegularExpressions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
 
 namespace TorsaNor.ViewModels
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     /// View model for the password reset screen: checks the email locally, posts it as multipart
     /// form data, and reports the outcome from the shared Helper.IsStatusCode flag.

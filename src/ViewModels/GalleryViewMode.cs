@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
 using TorsaNor.Models;
 using TorsaNor.Services;
 using System.Net.Http;
@@ -17,6 +16,7 @@ using Image = TorsaNor.Models.Image;
 
 namespace TorsaNor.ViewModels
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     /// View model for the image gallery: loads images for a vehicle between a start and end
     /// date-time, filters them by event, shows one image enlarged, and shares an image by email.

@@ -3,7 +3,6 @@ using TorsaNor.Views;
 using System;
 using System.Runtime.CompilerServices;
 using Rg.Plugins.Popup.Pages;
-using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
 using Rg.Plugins.Popup.Services;
 
 using Xamarin.Forms;
@@ -11,6 +10,7 @@ using Xamarin.Essentials;
 
 namespace TorsaNor.ViewModels
 {
+    using InnovativeResource = TorsaNor.InnovativeResource.InnovativeResource;
     /// <summary>
     /// Last page of the guide tour: finishing it marks setup complete, and going back returns to
     /// the More page.

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using TorsaNor.Enums;
 using TorsaNor.InnovativeResource;
 using TorsaNor.Models;
 using TorsaNor.Services;

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using TorsaNor.InnovativeResource;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Application = Xamarin.Forms.Application;
+using ListView = Xamarin.Forms.ListView;
 using Rg.Plugins.Popup.Services;
 using TorsaNor.Services;
 using TorsaNor.Models;

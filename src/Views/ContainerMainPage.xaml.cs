@@ -2,6 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.GoogleMaps;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using TorsaNor.Services;
 using TorsaNor.Models;
@@ -9,7 +10,6 @@ using Xamarin.Essentials;
 using System.Linq;
 using TorsaNor.Utilities;
 using TorsaNor.InnovativeResource;
-using Rg.Plugins.Popup.Extensions;
 
 namespace TorsaNor.Views
 {

@@ -1,4 +1,3 @@
-using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using TorsaNor.Controls;

@@ -5,8 +5,6 @@ using Rg.Plugins.Popup.Pages;
 
 using TorsaNor.ViewModels;
 
-using Microsoft.AppCenter.Crashes;
-using Microsoft.AppCenter.Analytics;
 
 namespace TorsaNor.Views
 {

@@ -1,6 +1,5 @@
 using TorsaNor.ViewModels;
 using Rg.Plugins.Popup.Pages;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,5 @@
 using TorsaNor.ViewModels;
 using System;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,7 @@
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using ListView = Xamarin.Forms.ListView;
 using Xamarin.Forms.Xaml;
 
 namespace TorsaNor.Views

@@ -2,11 +2,8 @@ using Rg.Plugins.Popup.Pages;
 
 namespace TorsaNor.Views
 {
-    using TorsaNor.Helper;
     using TorsaNor.Models;
     using TorsaNor.Services;
-    using TorsaNor.Services.Facade;
-    using TorsaNor.Services.Facade.Interface;
     using TorsaNor.ViewModels;
     using Xamarin.Essentials;
     using Xamarin.Forms;

@@ -1,7 +1,5 @@
 using TorsaNor.ViewModels;
-using CoolBottomSheet;
 using TorsaNor.Models;
-using Microsoft.AppCenter.Analytics;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using CoolBottomSheet.Views;
 using TorsaNor.Controls;
 using TorsaNor.Models;
 using TorsaNor.Utilities;

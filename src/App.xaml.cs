@@ -1,0 +1,26 @@
+using TorsaNor.Views;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorsaNor
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class App : Application
+    {
+        public App()
+        {
+            InitializeComponent();
+            // A signed-in user starts on ConfigSetupPage, which routes by the stored credentials;
+            // a new install or a signed-out user starts on the login page.
+            if (Preferences.Get(InnovativeResource.InnovativeResource.IsLoginKey, InnovativeResource.InnovativeResource.DefaultValue) == InnovativeResource.InnovativeResource.IsLoginTrue)
+            {
+                MainPage = new ConfigSetupPage();
+            }
+            else
+            {
+                MainPage = new LoginPage();
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using TorsaNor.Utilities;
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace TorsaNor.Services
+{
+    public static class ActivateDeviceService
+    {
+        /// <summary>
+        /// Method to post a device activation code
+        /// </summary>
+        public static async Task<string> PostActivateDevice(MultipartFormDataContent postData)
+        {
+            string objresult = string.Empty;
+            try
+            {
+                Uri url = new Uri(InnovativeResource.InnovativeResource.URI + InnovativeResource.InnovativeResource.ActivateDeviceUrlKey);
+                var response = await CommonAPIService.PostServiceRequest(postData, url).ConfigureAwait(true);
+                objresult = (string)response;
+                return objresult;
+            }
+            catch (Exception ex) when (ex is NullReferenceException || ex is InvalidOperationException)
+            {
+                HandleException.GlobalError(ex);
+                return objresult;
+            }
+        }
+    }
+}

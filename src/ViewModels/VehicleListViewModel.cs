@@ -1,0 +1,9 @@
+namespace TorsaNor.ViewModels
+{
+    public class VehicleListViewModel : BaseViewModel
+    {
+        public void OnSerachClick(string text)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using TorsaNor.Models;
+
+namespace TorsaNor.ViewModels
+{
+    public class VehicleUpdateViewModel : BaseViewModel
+    {
+        public static Vehicle SelectedVehicle { get; set; }
+    }
+}

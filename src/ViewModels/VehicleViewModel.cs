@@ -1,0 +1,6 @@
+namespace TorsaNor.ViewModels
+{
+    public class VehicleViewModel : BaseViewModel
+    {
+    }
+}
