@@ -1185,10 +1185,7 @@ namespace TorsaNor.ViewModels
                 {
                     IsVisibleNotificationError = false;
                 }
-                // This raises the change under the field name "notificationStarTime", not the
-                // property name. A binding to NotificationStarTime will not be told about this
-                // change.
-                OnPropertyChanged(nameof(notificationStarTime));
+                OnPropertyChanged(nameof(NotificationStarTime));
             }
         }
 
