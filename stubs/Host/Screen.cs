@@ -54,7 +54,11 @@ namespace TorsaNor.Host
             Alert = alert;
             if (page != null)
             {
-                Add(page, 0);
+                // Laid out on a phone-sized screen, so that sizes, and what they move, are known; the
+                // platform lays out only what it has taken on.
+                TakeOn(page);
+                page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+                Add(page, 0, false);
             }
             for (var i = 0; i < items.Count; i++)
             {
@@ -106,6 +110,18 @@ namespace TorsaNor.Host
             return new Screen(page, alert);
         }
 
+        private static void TakeOn(Element element)
+        {
+            if (element is VisualElement visual)
+            {
+                visual.IsPlatformEnabled = true;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                TakeOn(child);
+            }
+        }
+
         private ScreenItem Line(int depth, string text, Element element)
         {
             var item = new ScreenItem(depth, text, element);
@@ -113,7 +129,7 @@ namespace TorsaNor.Host
             return item;
         }
 
-        private void Add(Element element, int depth)
+        private void Add(Element element, int depth, bool inTap)
         {
             if (element is VisualElement visual && !visual.IsVisible)
             {
@@ -124,16 +140,14 @@ namespace TorsaNor.Host
                 var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
                 Line(depth, "[tap] " + Caption(view), view).Tap = () => taps.ForEach(t => t.SendTapped(view));
                 depth++;
-                if (view is Image || view is Label)
-                {
-                    return;
-                }
+                inTap = true;
             }
             switch (element)
             {
                 case Label label:
                     var text = label.FormattedText?.ToString() ?? label.Text;
-                    if (!string.IsNullOrWhiteSpace(text))
+                    // Inside something tappable, the text is already in its caption.
+                    if (!inTap && !string.IsNullOrWhiteSpace(text))
                     {
                         Line(depth, text.Trim(), label);
                     }
@@ -146,7 +160,7 @@ namespace TorsaNor.Host
                     return;
                 case Image image:
                     var source = Source(image.Source);
-                    if (!string.IsNullOrEmpty(source))
+                    if (!inTap && !string.IsNullOrEmpty(source))
                     {
                         Line(depth, "(image " + source + ")", image);
                     }
@@ -202,14 +216,29 @@ namespace TorsaNor.Host
                     {
                         Line(depth, "[swipe] " + swipeItem.Text, swipeItem).Tap = swipeItem.OnInvoked;
                     }
-                    Add(swipe.Content, depth);
+                    Add(swipe.Content, depth, inTap);
                     return;
             }
-            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            var children = ((IElementController)element).LogicalChildren.ToList();
+            for (var i = 0; i < children.Count; i++)
             {
-                Add(child, depth);
+                if (!(element is Grid) || !children.Skip(i + 1).Any(above => Covers(above, children[i])))
+                {
+                    Add(children[i], depth, inTap);
+                }
             }
         }
+
+        /// <summary>
+        /// A later child of a grid hides an earlier one when it is a layout that fills the same cells
+        /// and has not been moved aside, as the main page covers a flyout menu until it slides away.
+        /// </summary>
+        private static bool Covers(Element above, Element under) =>
+            above is Layout layout && under is View view && layout.IsVisible
+            && layout.HorizontalOptions.Alignment == LayoutAlignment.Fill && layout.VerticalOptions.Alignment == LayoutAlignment.Fill
+            && layout.TranslationX == 0 && layout.TranslationY == 0
+            && Grid.GetRow(layout) <= Grid.GetRow(view) && Grid.GetRow(layout) + Grid.GetRowSpan(layout) >= Grid.GetRow(view) + Grid.GetRowSpan(view)
+            && Grid.GetColumn(layout) <= Grid.GetColumn(view) && Grid.GetColumn(layout) + Grid.GetColumnSpan(layout) >= Grid.GetColumn(view) + Grid.GetColumnSpan(view);
 
         private void AddMap(Map map, int depth)
         {
@@ -238,7 +267,7 @@ namespace TorsaNor.Host
                 Line(depth, "[row] " + caption, cell).Tap = () => list.NotifyRowTapped(row, cell);
                 if (cell is ViewCell withView && withView.View != null)
                 {
-                    Add(withView.View, depth + 1);
+                    Add(withView.View, depth + 1, false);
                 }
             }
         }
@@ -265,7 +294,7 @@ namespace TorsaNor.Host
                 {
                     line.Tap = () => collection.SelectedItem = item;
                 }
-                Add(view, depth + 1);
+                Add(view, depth + 1, false);
             }
         }
 
