@@ -4,22 +4,23 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Threading;
 using System.Threading.Tasks;
 
 namespace TorsaNor.Host
 {
-    public sealed class MainLoop : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    public sealed class MainLoop : SynchronizationContext
     {
         private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         private readonly Thread thread;
-        private int requestsInFlight;
+        private readonly RequestCounter requests;
         private long lastBusy = Stopwatch.GetTimestamp();
         private int running;
 
         public MainLoop()
         {
-            DiagnosticListener.AllListeners.Subscribe(this);
+            requests = new RequestCounter(Touch);
             thread = new Thread(Run) { IsBackground = true, Name = "main" };
             thread.Start();
         }
@@ -84,7 +85,7 @@ namespace TorsaNor.Host
         /// the quiet time (so the answer of a request that just ended has been handed back).
         /// </summary>
         public bool IsSettled(TimeSpan quiet) =>
-            queue.Count == 0 && Volatile.Read(ref running) == 0 && Volatile.Read(ref requestsInFlight) == 0
+            queue.Count == 0 && Volatile.Read(ref running) == 0 && requests.InFlight == 0
             && Stopwatch.GetElapsedTime(Interlocked.Read(ref lastBusy)) >= quiet;
 
         /// <summary>Waits until the loop is settled, at most the given time; answers whether it settled.</summary>
@@ -131,44 +132,40 @@ namespace TorsaNor.Host
                 }
             }
         }
+    }
 
-        void IObserver<DiagnosticListener>.OnNext(DiagnosticListener listener)
+    /// <summary>
+    /// Counts the web requests under way: the app makes them with HttpClient, whose own event source
+    /// tells when each starts and stops, so the host knows when an answer is still to come.
+    /// </summary>
+    internal sealed class RequestCounter : EventListener
+    {
+        private readonly Action changed;
+        private int inFlight;
+
+        public RequestCounter(Action changed) => this.changed = changed;
+
+        public int InFlight => Volatile.Read(ref inFlight);
+
+        protected override void OnEventSourceCreated(EventSource source)
         {
-            if (listener.Name == "HttpHandlerDiagnosticListener")
+            if (source.Name == "System.Net.Http")
             {
-                listener.Subscribe(this, name => name == "System.Net.Http.HttpRequestOut" || name.StartsWith("System.Net.Http.HttpRequestOut.", StringComparison.Ordinal));
+                EnableEvents(source, EventLevel.Informational);
             }
         }
 
-        void IObserver<KeyValuePair<string, object>>.OnNext(KeyValuePair<string, object> value)
+        protected override void OnEventWritten(EventWrittenEventArgs e)
         {
-            // The app makes its requests with HttpClient; counting them tells when an answer is
-            // still to come.
-            if (value.Key == "System.Net.Http.HttpRequestOut.Start")
+            if (e.EventName == "RequestStart")
             {
-                Interlocked.Increment(ref requestsInFlight);
+                Interlocked.Increment(ref inFlight);
             }
-            else if (value.Key == "System.Net.Http.HttpRequestOut.Stop")
+            else if (e.EventName == "RequestStop")
             {
-                Interlocked.Decrement(ref requestsInFlight);
+                Interlocked.Decrement(ref inFlight);
             }
-            Touch();
-        }
-
-        void IObserver<DiagnosticListener>.OnCompleted()
-        {
-        }
-
-        void IObserver<DiagnosticListener>.OnError(Exception error)
-        {
-        }
-
-        void IObserver<KeyValuePair<string, object>>.OnCompleted()
-        {
-        }
-
-        void IObserver<KeyValuePair<string, object>>.OnError(Exception error)
-        {
+            changed?.Invoke();
         }
     }
 }

@@ -36,9 +36,10 @@ namespace Rg.Plugins.Popup.Services
 
             public Task PopAsync(bool animate = true)
             {
+                // The popup keeps its parent, so a command that closes it and then navigates still
+                // reaches the app's navigation.
                 if (stack.Count > 0)
                 {
-                    stack[stack.Count - 1].Parent = null;
                     stack.RemoveAt(stack.Count - 1);
                 }
                 return Task.CompletedTask;
