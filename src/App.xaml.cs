@@ -3,9 +3,11 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+// Every page's XAML is compiled at build time, the two whose code-behind does not ask for it too.
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 namespace TorsaNor
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : Application
     {
         public App()
