@@ -55,6 +55,11 @@ namespace TorsaNor.Host
                 {
                     if (e.PropertyName == nameof(Application.MainPage))
                     {
+                        // A phone's platform shows a new main page in place of everything, modal pages too.
+                        while (App.MainPage.Navigation.ModalStack.Count > 0)
+                        {
+                            App.MainPage.Navigation.PopModalAsync(false);
+                        }
                         Enable(App.MainPage);
                     }
                 };
