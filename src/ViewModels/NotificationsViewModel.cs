@@ -90,7 +90,7 @@ namespace TorsaNor.ViewModels {
                 // property access throws, which is reported through GlobalError.
                 return new Command(async (object req) => {
                     try {
-                        IsVisibleMessage = false;
+                        IsVisibleMessage = true;
                         Notification notification = req as Notification;
                         NotificationMessage = notification.Message;
                     } catch (Exception e) {
