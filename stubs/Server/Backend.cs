@@ -1,5 +1,5 @@
 // Stand-in for the app's backend: the small public API tests use to start it in-process with fresh
-// state from seed.json, read what it would have mailed, and stop it.
+// state from seed.json, read what it would have mailed, play a device reporting a fix, and stop it.
 using System.Text;
 using R = TorsaNor.InnovativeResource.InnovativeResource;
 
@@ -75,6 +75,21 @@ public sealed class Backend
     public IReadOnlyList<Mail> Outbox
     {
         get { lock (store) return store.Outbox.ToList(); }
+    }
+
+    /// <summary>
+    /// The device reports a fix of its own, now, at the given place, as a device with a battery does
+    /// between commands. The backend commands no device, so a test plays the device.
+    /// </summary>
+    public void DeviceReports(int deviceId, double latitude, double longitude)
+    {
+        lock (store)
+        {
+            var device = store.Devices.First(d => d.Id == deviceId);
+            var now = DateTime.Now;
+            device.ReceivedAt = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerSecond, now.Kind);
+            (device.Latitude, device.Longitude) = (latitude, longitude);
+        }
     }
 
     /// <summary>Stops listening and releases the port.</summary>
