@@ -11,11 +11,9 @@ using Rg.Plugins.Popup.Services;
 using TorsaNor.Services;
 using TorsaNor.Models;
 using TorsaNor.Utilities;
-using Xamarin.Forms.Xaml;
 
 namespace TorsaNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AccountPage : PopupPage
     {
         public AccountPage()
