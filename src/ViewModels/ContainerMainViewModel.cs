@@ -139,6 +139,7 @@ namespace TorsaNor.ViewModels
                             ConstantsFiels.newVehicleId = item.Id;
                             ConstantsFiels.CurrentdeviceHasCamera = item.DeviceHasCamera;
                             ConstantsFiels.CurrentdeviceHasBattery = item.DeviceHasBattery;
+                            ConstantsFiels.newVehicleName = VehicleName;
                             ConstantsFiels.newBatteryPercent = VehicleBattery;
                             ConstantsFiels.newBatteryLevel = VehicleBatteryLevel;
                             IsVehicleImage = false;

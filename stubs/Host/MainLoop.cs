@@ -17,6 +17,7 @@ namespace TorsaNor.Host
         private readonly RequestCounter requests;
         private long lastBusy = Stopwatch.GetTimestamp();
         private int running;
+        private int ticking;
 
         public MainLoop()
         {
@@ -26,6 +27,16 @@ namespace TorsaNor.Host
         }
 
         public bool IsMainThread => Thread.CurrentThread == thread;
+
+        /// <summary>Set while the animation ticker runs: the screen is still moving, even between two ticks.</summary>
+        internal bool Ticking
+        {
+            set
+            {
+                Volatile.Write(ref ticking, value ? 1 : 0);
+                Touch();
+            }
+        }
 
         /// <summary>Raised on the main thread each time the work queue runs dry.</summary>
         public event Action Idle;
@@ -81,11 +92,12 @@ namespace TorsaNor.Host
         }
 
         /// <summary>
-        /// True once no work is queued or running and no web request is in flight, and that has lasted
-        /// the quiet time (so the answer of a request that just ended has been handed back).
+        /// True once no work is queued or running, no animation runs and no web request is in flight,
+        /// and that has lasted the quiet time (so the answer of a request that just ended has been handed
+        /// back).
         /// </summary>
         public bool IsSettled(TimeSpan quiet) =>
-            queue.Count == 0 && Volatile.Read(ref running) == 0 && requests.InFlight == 0
+            queue.Count == 0 && Volatile.Read(ref running) == 0 && Volatile.Read(ref ticking) == 0 && requests.InFlight == 0
             && Stopwatch.GetElapsedTime(Interlocked.Read(ref lastBusy)) >= quiet;
 
         /// <summary>Waits until the loop is settled, at most the given time; answers whether it settled.</summary>
