@@ -15,6 +15,7 @@ namespace TorsaNor.Host
         private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         private readonly Thread thread;
         private readonly RequestCounter requests;
+        private readonly HashSet<Timer> timers = new HashSet<Timer>();
         private long lastBusy = Stopwatch.GetTimestamp();
         private int running;
 
@@ -75,9 +76,19 @@ namespace TorsaNor.Host
             {
                 if (!callback())
                 {
+                    lock (timers)
+                    {
+                        timers.Remove(timer);
+                    }
                     timer.Dispose();
                 }
-            }), null, interval, interval);
+            }), null, Timeout.InfiniteTimeSpan, interval);
+            // Held until it ends: a timer nothing refers to is collected and stops, as no phone's would.
+            lock (timers)
+            {
+                timers.Add(timer);
+            }
+            timer.Change(interval, interval);
         }
 
         /// <summary>

@@ -53,7 +53,8 @@ namespace TorsaNor.Host
             return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken).ConfigureAwait(false));
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("This host has no isolated storage.");
+        // The app's own storage, where Xamarin.Forms caches the images it loads from the web.
+        public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStore(Path.Combine(Path.GetTempPath(), "TorsaNor", "store"));
 
         public void OpenUriAction(Uri uri) => Xamarin.Essentials.Browser.OpenAsync(uri, Xamarin.Essentials.BrowserLaunchMode.SystemPreferred);
 
@@ -81,6 +82,29 @@ namespace TorsaNor.Host
                 timer = null;
             }
         }
+    }
+
+    /// <summary>The app's private storage: a folder, with paths taken relative to it.</summary>
+    internal sealed class FolderStore : IIsolatedStorageFile
+    {
+        private readonly string root;
+
+        public FolderStore(string root) => this.root = Directory.CreateDirectory(root).FullName;
+
+        private string Full(string path) => Path.Combine(root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     internal sealed class PhoneScreenInfo : DeviceInfo

@@ -489,7 +489,7 @@ internal static class Api
         var id = c.Route("tripId");
         var trip = s.Trips.FirstOrDefault(t => t.Id == id && s.VehicleOf(c.User, t.VehicleId) != null)
             ?? throw No(404, "This trip is not on your account.");
-        // A gently bent line from start to end, with the speed along the way.
+        // A gently bent line from start to end, with the time stamp of each point and the speed along the way.
         var count = Math.Clamp(trip.Minutes / 3 + 2, 4, 12);
         var average = trip.Miles / Math.Max(trip.Minutes, 1) * 60;
         var limit = c.Account.SpeedLimit;
@@ -503,9 +503,10 @@ internal static class Api
                 : i == count - 1 ? ("Trip ended", "#C62828")
                 : limit != null && speed > limit ? ($"{speed} mph, over the speed limit", "#EF6C00")
                 : ($"{speed} mph", "#000000");
+            var at = trip.StartAt.AddMinutes(trip.Minutes * f).ToString(R.TimeFormatKey, Inv);
             points.Add(new
             {
-                description = text,
+                description = $"{at} - {text}",
                 descriptionColor = color,
                 latitude = Math.Round(trip.From[0] + (trip.To[0] - trip.From[0]) * f + bend, 6),
                 longitude = Math.Round(trip.From[1] + (trip.To[1] - trip.From[1]) * f - bend, 6),

@@ -163,8 +163,9 @@ namespace Xamarin.Forms.GoogleMaps
 
         public static readonly BindableProperty IsTrafficEnabledProperty = BindableProperty.Create(nameof(IsTrafficEnabled), typeof(bool), typeof(Map), false);
 
-        public static readonly BindableProperty InitialCameraUpdateProperty = BindableProperty.Create(nameof(InitialCameraUpdate), typeof(CameraUpdate), typeof(Map), null,
-            propertyChanged: (map, oldValue, newValue) => ((Map)map).Camera = ((Map)map).Camera ?? (CameraUpdate)newValue);
+        public static readonly BindableProperty InitialCameraUpdateProperty = BindableProperty.Create(nameof(InitialCameraUpdate), typeof(CameraUpdate), typeof(Map), null);
+
+        private CameraUpdate moved;
 
         public IList<Pin> Pins { get; } = new ObservableCollection<Pin>();
 
@@ -191,7 +192,7 @@ namespace Xamarin.Forms.GoogleMaps
         }
 
         /// <summary>Where the camera stands now: the initial camera until the map is moved.</summary>
-        public CameraUpdate Camera { get; private set; }
+        public CameraUpdate Camera => moved ?? InitialCameraUpdate;
 
         /// <summary>The last region moved to, with its radius.</summary>
         public MapSpan VisibleRegion { get; private set; }
@@ -199,12 +200,12 @@ namespace Xamarin.Forms.GoogleMaps
         public void MoveToRegion(MapSpan mapSpan, bool animate = true)
         {
             VisibleRegion = mapSpan;
-            Camera = new CameraUpdate(mapSpan.Center, Camera?.Zoom);
+            moved = new CameraUpdate(mapSpan.Center, Camera?.Zoom);
         }
 
         public Task MoveCamera(CameraUpdate cameraUpdate)
         {
-            Camera = new CameraUpdate(cameraUpdate.Target, cameraUpdate.Zoom ?? Camera?.Zoom);
+            moved = new CameraUpdate(cameraUpdate.Target, cameraUpdate.Zoom ?? Camera?.Zoom);
             return Task.CompletedTask;
         }
     }
