@@ -7,8 +7,11 @@ namespace TorsaNor.Controls
     /// </summary>
     public class CustomFrame : Frame
     {
+        // Registered under a name of its own: a page whose XAML is loaded at run time (AccountPage)
+        // looks the CLR property up by this name, and "CornerRadius" finds both this one and Frame's
+        // float one, so the page fails to load.
         public static new readonly BindableProperty CornerRadiusProperty =
-            BindableProperty.Create(nameof(CornerRadius), typeof(CornerRadius), typeof(CustomFrame), default(CornerRadius));
+            BindableProperty.Create("CornerRadii", typeof(CornerRadius), typeof(CustomFrame), default(CornerRadius));
 
         public new CornerRadius CornerRadius
         {
