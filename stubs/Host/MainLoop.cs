@@ -17,6 +17,7 @@ namespace TorsaNor.Host
         private readonly RequestCounter requests;
         private long lastBusy = Stopwatch.GetTimestamp();
         private int running;
+        private int animating;
 
         public MainLoop()
         {
@@ -81,12 +82,23 @@ namespace TorsaNor.Host
         }
 
         /// <summary>
-        /// True once no work is queued or running and no web request is in flight, and that has lasted
-        /// the quiet time (so the answer of a request that just ended has been handed back).
+        /// True once no work is queued or running, no web request is in flight and no animation is
+        /// under way, and that has lasted the quiet time (so the answer of a request that just ended
+        /// has been handed back).
         /// </summary>
         public bool IsSettled(TimeSpan quiet) =>
-            queue.Count == 0 && Volatile.Read(ref running) == 0 && requests.InFlight == 0
+            queue.Count == 0 && Volatile.Read(ref running) == 0 && requests.InFlight == 0 && Volatile.Read(ref animating) == 0
             && Stopwatch.GetElapsedTime(Interlocked.Read(ref lastBusy)) >= quiet;
+
+        /// <summary>
+        /// Told by the animation ticker when it starts and stops: a late tick on a busy machine must
+        /// not pass for quiet, or a sliding menu would be read before it has moved.
+        /// </summary>
+        internal void Animating(bool on)
+        {
+            Interlocked.Exchange(ref animating, on ? 1 : 0);
+            Touch();
+        }
 
         /// <summary>Waits until the loop is settled, at most the given time; answers whether it settled.</summary>
         public bool WaitUntilSettled(TimeSpan max)

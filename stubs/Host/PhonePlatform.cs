@@ -72,13 +72,17 @@ namespace TorsaNor.Host
 
             public LoopTicker(MainLoop loop) => this.loop = loop;
 
-            protected override void EnableTimer() =>
+            protected override void EnableTimer()
+            {
+                loop.Animating(true);
                 timer = new Timer(_ => loop.Post(() => SendSignals()), null, TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
+            }
 
             protected override void DisableTimer()
             {
                 timer?.Dispose();
                 timer = null;
+                loop.Animating(false);
             }
         }
     }
