@@ -103,16 +103,6 @@ namespace TorsaNor.Tests
         }
 
         [Fact]
-        public void SignOutLeadsToTheLoginAndASkippedGuideStaysAway()
-        {
-            SignInToDashboard();
-            OpenMore();
-            Assert.Equal("LoginPage", Shown(Phone.Tap("[tap] Sign Out")));
-            Assert.Equal("LoginPage", Shown(Launch()));
-            Assert.Equal("MasterContainerPage", Shown(SignIn(Olivia, OliviaPassword)));
-        }
-
-        [Fact]
         public void GuideWalksItsNineStepsBothWaysAndDoneEndsIt()
         {
             Assert.Equal(Steps[0], Shown(SignIn(Olivia, OliviaPassword)));

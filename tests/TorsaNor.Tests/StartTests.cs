@@ -10,13 +10,16 @@ namespace TorsaNor.Tests
         {
             Assert.Equal("LoginPage", Launch().Page.GetType().Name);
 
-            SignInToDashboard();
+            // One vehicle: the dashboard, under the guide until it is done or skipped.
+            Assert.Equal("GuidePageWelcome", SignIn(Olivia, OliviaPassword).Page.GetType().Name);
+            Assert.Equal("MasterContainerPage", Phone.Tap("cancel_white.png").Page.GetType().Name);
             Assert.Equal("MasterContainerPage", Launch().Page.GetType().Name);
 
             Phone.Tap("[tap] menu");
             Phone.Tap("[tap] More");
             Assert.Equal("LoginPage", Phone.Tap("[tap] Sign Out").Page.GetType().Name);
             Assert.Equal("LoginPage", Launch().Page.GetType().Name);
+            Assert.Equal("MasterContainerPage", SignIn(Olivia, OliviaPassword).Page.GetType().Name);
         }
 
         [Fact]
@@ -35,13 +38,6 @@ namespace TorsaNor.Tests
         {
             AssertAlert(SignIn(Olivia, "Wrong#2024x"), R.LoginErrorMessage);
             Assert.Equal("LoginPage", Answer().Page.GetType().Name);
-        }
-
-        [Fact]
-        public void SignInWithOneVehicleOpensTheDashboardUnderTheGuide()
-        {
-            Assert.Equal("GuidePageWelcome", SignIn(Olivia, OliviaPassword).Page.GetType().Name);
-            Assert.Equal("MasterContainerPage", Phone.Tap("cancel_white.png").Page.GetType().Name);
         }
 
         [Fact]
