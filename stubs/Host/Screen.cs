@@ -214,7 +214,7 @@ namespace TorsaNor.Host
                 case SwipeView swipe:
                     foreach (var swipeItem in new[] { swipe.LeftItems, swipe.RightItems, swipe.TopItems, swipe.BottomItems }.Where(s => s != null).SelectMany(s => s).OfType<SwipeItem>())
                     {
-                        Line(depth, "[swipe] " + swipeItem.Text, swipeItem).Tap = swipeItem.OnInvoked;
+                        Line(depth, "[swipe] " + (swipeItem.Text ?? Source(swipeItem.IconImageSource)), swipeItem).Tap = swipeItem.OnInvoked;
                     }
                     Add(swipe.Content, depth, inTap);
                     return;
