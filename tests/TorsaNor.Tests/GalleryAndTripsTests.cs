@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using TorsaNor.Host;
 using Xamarin.Essentials;
@@ -157,7 +158,8 @@ namespace TorsaNor.Tests
 
             screen = Until(s => At(Lines(s, "pin ")[0]) != start);
             Assert.False(screen.Shows("Trip started") || screen.Shows("[progress 0 %]"));
-            Assert.StartsWith($"line #FF000000 of 2 points from {start}", Lines(screen, "line ")[1]);
+            // The black traced line grows from the start behind the vehicle (a step or more, as the clock goes).
+            Assert.Matches($@"^line #FF000000 of \d+ points from {Regex.Escape(start)}", Lines(screen, "line ")[1]);
 
             var paused = At(Lines(Phone.Tap(R.PauseImage), "pin ")[0]);
             Thread.Sleep(1500);
