@@ -81,13 +81,13 @@ namespace TorsaNor.Tests
                 {
                     Phone.Tap("[tap] Settings");
                 }
-                Assert.Equal(page, Phone.Tap("[tap] " + entry).Page.GetType().Name);
+                Assert.Equal(page, PageOf(Phone.Tap("[tap] " + entry)));
                 Assert.False(Phone.Do("back").Shows("Olivia Owner"));
             }
 
             Phone.Tap("[tap] menu");
             Assert.Equal(new Uri("https://tracker-portal.example"), Browsed(() => Phone.Tap("[tap] Website")));
-            Assert.Equal("LoginPage", Phone.Tap("[tap] Log Out").Page.GetType().Name);
+            Assert.Equal("LoginPage", PageOf(Phone.Tap("[tap] Log Out")));
         }
 
         [Fact]
@@ -169,7 +169,7 @@ namespace TorsaNor.Tests
             Dashboard(Tom, TomPassword, "2018 Toyota RAV4");
             Assert.Equal(new Uri("https://valleytoyota.example/service"), Browsed(() => Phone.Tap("[tap] Services")));
             var screen = Phone.Tap("[tap] Vehicle Info");
-            Assert.Equal("VehicleUpdatePage", screen.Page.GetType().Name);
+            Assert.Equal("VehicleUpdatePage", PageOf(screen));
             Assert.True(screen.Shows("Name: Jenna's SUV"));
         }
     }

@@ -174,7 +174,7 @@ namespace TorsaNor.Tests
             Assert.EndsWith($"from {start} to {end}", Assert.Single(Lines(screen, "line ")));
             Assert.True(screen.Shows("[progress 0 %]") && screen.Shows(stamp) && screen.Shows("[tap] " + R.PlayImage));
 
-            Assert.Equal("TripsPage", Phone.Tap("ic_cancel.png").Page.GetType().Name);
+            Assert.Equal("TripsPage", PageOf(Phone.Tap("ic_cancel.png")));
         }
     }
 }

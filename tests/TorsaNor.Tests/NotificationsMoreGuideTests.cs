@@ -19,8 +19,6 @@ namespace TorsaNor.Tests
             "GuidePageProfile", "GuidePageSettings", "GuidePageMore", "GuidePageEnd",
         };
 
-        private static string Shown(Screen screen) => screen.Page.GetType().Name;
-
         /// <summary>The colour a notification's row is drawn in.</summary>
         private static Color Shade(Screen screen, string message) => ((ViewCell)screen.Find("[row] " + Row + message).Element).View.BackgroundColor;
 
@@ -44,7 +42,7 @@ namespace TorsaNor.Tests
             Assert.True(Phone.Tap("[button] ic_cancel.png").Shows("[row] " + Row + Unread));
 
             var dashboard = Phone.Tap("[tap] ic_cancel.png");
-            Assert.Equal("MasterContainerPage", Shown(dashboard));
+            Assert.Equal("MasterContainerPage", PageOf(dashboard));
             Assert.False(dashboard.Shows("[tap] 3"));
             Assert.Equal(Color.White, Shade(Phone.Tap("[tap] Bell"), Unread));
         }
@@ -52,14 +50,14 @@ namespace TorsaNor.Tests
         [Fact]
         public void WithoutNotificationsTheListSaysSo()
         {
-            SignIn("nina.new@example.com", "Setup#2024x");
+            SignIn(Nina, NinaPassword);
             Phone.Pick("[picker]", "Device 356938035643833");
             Phone.Type("[entry] -", "60");
             Phone.Tap("[button] Continue");
             Answer();
             Phone.Tap("cancel_white.png");
             AssertAlert(Phone.Tap("[tap] Bell"), R.AfterNoNotificationFoundKey);
-            Assert.Equal("NotificationsPage", Shown(Answer()));
+            Assert.Equal("NotificationsPage", PageOf(Answer()));
         }
 
         [Fact]
@@ -72,17 +70,17 @@ namespace TorsaNor.Tests
             {
                 SignInToDashboard();
                 OpenMore();
-                Assert.Equal("AboutPage", Shown(Phone.Tap("[tap] info.png · About")));
-                Assert.Equal("MasterContainerPage", Shown(Phone.Tap("[tap] ic_cancel.png")));
+                Assert.Equal("AboutPage", PageOf(Phone.Tap("[tap] info.png · About")));
+                Assert.Equal("MasterContainerPage", PageOf(Phone.Tap("[tap] ic_cancel.png")));
 
                 OpenMore();
                 Phone.Tap("[tap] help.png · Help");
                 Assert.Equal("https://portal.tracker.example/help-mobile-app", opened?.ToString());
 
-                Assert.Equal("FeedbackPage", Shown(Phone.Tap("[tap] feedback.png · Feedback")));
+                Assert.Equal("FeedbackPage", PageOf(Phone.Tap("[tap] feedback.png · Feedback")));
                 Phone.Type("[editor]", "The map is great.");
                 AssertAlert(Phone.Tap("[button] Save"), R.AfterFeedbackMessage);
-                Assert.Equal("MasterContainerPage", Shown(Answer()));
+                Assert.Equal("MasterContainerPage", PageOf(Answer()));
             }
             finally
             {
@@ -105,22 +103,22 @@ namespace TorsaNor.Tests
         [Fact]
         public void GuideWalksItsNineStepsBothWaysAndDoneEndsIt()
         {
-            Assert.Equal(Steps[0], Shown(SignIn(Olivia, OliviaPassword)));
-            Assert.Equal(Steps[1], Shown(Phone.Tap("Get_started")));
+            Assert.Equal(Steps[0], PageOf(SignIn(Olivia, OliviaPassword)));
+            Assert.Equal(Steps[1], PageOf(Phone.Tap("Get_started")));
             for (var i = 2; i < Steps.Length; i++)
             {
-                Assert.Equal(Steps[i], Shown(Phone.Tap("[tap] Next")));
-                Assert.Equal(Steps[i - 1], Shown(Phone.Tap("[tap] previous.png · Previous")));
-                Assert.Equal(Steps[i], Shown(Phone.Tap("[tap] Next")));
+                Assert.Equal(Steps[i], PageOf(Phone.Tap("[tap] Next")));
+                Assert.Equal(Steps[i - 1], PageOf(Phone.Tap("[tap] previous.png · Previous")));
+                Assert.Equal(Steps[i], PageOf(Phone.Tap("[tap] Next")));
             }
             var dashboard = Phone.Tap("[tap] Finish");
-            Assert.Equal("MasterContainerPage", Shown(dashboard));
+            Assert.Equal("MasterContainerPage", PageOf(dashboard));
             Assert.False(dashboard.Shows("[tap] Log Out"));
-            Assert.Equal("MasterContainerPage", Shown(Launch()));
+            Assert.Equal("MasterContainerPage", PageOf(Launch()));
 
             // Again from the menu; from the Profile step on, the menu is open behind the tour.
             Phone.Tap("[tap] menu");
-            Assert.Equal(Steps[0], Shown(Phone.Tap("[tap] Guide")));
+            Assert.Equal(Steps[0], PageOf(Phone.Tap("[tap] Guide")));
             Phone.Tap("Get_started");
             for (var i = 2; i <= 5; i++)
             {

@@ -20,6 +20,8 @@ namespace TorsaNor.Tests
         public const string OliviaPassword = "Owner#2024x";
         public const string Tom = "tom.two@example.com";
         public const string TomPassword = "TwoCars#2024x";
+        public const string Nina = "nina.new@example.com";
+        public const string NinaPassword = "Setup#2024x";
 
         static PhoneTest()
         {
@@ -65,6 +67,8 @@ namespace TorsaNor.Tests
             SignIn(email, password);
             return Phone.Tap("cancel_white.png");
         }
+
+        protected static string PageOf(Screen screen) => screen.Page.GetType().Name;
 
         protected static void AssertAlert(Screen screen, string message)
         {

@@ -85,14 +85,14 @@ namespace TorsaNor.Tests
         [Fact]
         public void VerificationCodesSentByTheServerVerifyEmailAndPhone()
         {
-            SignIn("nina.new@example.com", "Setup#2024x");
+            SignIn(Nina, NinaPassword);
             Phone.Tap("ic_cancel.png");
             OpenProfile();
             AssertAlert(Phone.Tap("[button] Send e-mail verification code"), R.AfterEmailVerificationMessage);
             Answer();
             AssertAlert(Phone.Tap("[button] Send phone verification code"), R.AfterPhoneVerificationMessage);
             Answer();
-            Phone.Type("[entry] E-mail verification code", LastCodeSentTo("nina.new@example.com"));
+            Phone.Type("[entry] E-mail verification code", LastCodeSentTo(Nina));
             Phone.Type("[entry] Phone verification code", LastCodeSentTo("6235550103"));
             AssertAlert(Phone.Tap("[button] Save"), R.AfterUserUpdateMessage);
             Answer();
@@ -130,7 +130,7 @@ namespace TorsaNor.Tests
             Answer();
 
             // The stored sign-in now carries the new password, which the server accepts.
-            Assert.Equal("MasterContainerPage", Launch().Page.GetType().Name);
+            Assert.Equal("MasterContainerPage", PageOf(Launch()));
         }
 
         [Fact]
@@ -205,7 +205,7 @@ namespace TorsaNor.Tests
             var rosa = Phone.Read().Find("[row] Name · Rosa Neighbor");
             AssertAlert(Phone.Do("tap " + (rosa.Number + 1)), R.AfterContactDeleteMessageKey);
             var account = Answer();
-            Assert.Equal("AccountPage", account.Page.GetType().Name);
+            Assert.Equal("AccountPage", PageOf(account));
             Assert.False(account.Shows("Rosa Neighbor"));
             Assert.Equal(2, account.Items.Count(i => i.Text.StartsWith("[row]")));
         }

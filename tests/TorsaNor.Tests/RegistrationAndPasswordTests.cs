@@ -36,11 +36,11 @@ namespace TorsaNor.Tests
             Phone.Tap("[tap] Register");
             FillRegistration("NEW10051");
             AssertAlert(Phone.Tap("[button] Register"), R.AfterRegistrationMessage);
-            Assert.Equal("LoginPage", Answer().Page.GetType().Name);
+            Assert.Equal("LoginPage", PageOf(Answer()));
 
             Phone.Type("[entry] Email", "rita.reg@example.com");
             Phone.Type("[entry] Password", NewPassword);
-            Assert.Equal("FirstTimeSetupPage", Phone.Tap("[button] Sign in").Page.GetType().Name);
+            Assert.Equal("FirstTimeSetupPage", PageOf(Phone.Tap("[button] Sign in")));
         }
 
         [Fact]
@@ -69,7 +69,7 @@ namespace TorsaNor.Tests
             Assert.NotNull(refused.Alert);
             Assert.NotEqual(R.AfterRegistrationMessage, refused.Alert.Message);
             var after = Answer();
-            Assert.Equal("UserRegistrationPage", after.Page.GetType().Name);
+            Assert.Equal("UserRegistrationPage", PageOf(after));
             Assert.True(after.Shows("rita.reg@example.com"));
         }
 
@@ -78,10 +78,10 @@ namespace TorsaNor.Tests
         {
             var temporary = TemporaryPasswordFor(Olivia);
             var login = Phone.Read();
-            Assert.Equal("LoginPage", login.Page.GetType().Name);
+            Assert.Equal("LoginPage", PageOf(login));
             Assert.Same(Phone.App.MainPage, login.Page);
 
-            Assert.Equal("ResetPasswordPage", SignIn(Olivia, temporary).Page.GetType().Name);
+            Assert.Equal("ResetPasswordPage", PageOf(SignIn(Olivia, temporary)));
         }
 
         [Fact]
@@ -94,12 +94,12 @@ namespace TorsaNor.Tests
             Assert.True(Phone.Tap("[button] Continue").Shows(R.InvalidEmailId));
             Phone.Type("[entry] Email", "nobody@example.com");
             AssertAlert(Phone.Tap("[button] Continue"), R.APIErrorMessage);
-            Assert.Equal("ForgetPasswordPage", Answer().Page.GetType().Name);
+            Assert.Equal("ForgetPasswordPage", PageOf(Answer()));
 
-            Assert.Equal("LoginPage", Phone.Tap("[tap] Cancel").Page.GetType().Name);
+            Assert.Equal("LoginPage", PageOf(Phone.Tap("[tap] Cancel")));
             Phone.Type("[entry] Email", Tom);
             Phone.Type("[entry] Password", TomPassword);
-            Assert.Equal("ToggleVehicle", Phone.Tap("[button] Sign in").Page.GetType().Name);
+            Assert.Equal("ToggleVehicle", PageOf(Phone.Tap("[button] Sign in")));
         }
 
         [Fact]
@@ -110,11 +110,11 @@ namespace TorsaNor.Tests
             Phone.Type("[entry] New Password", NewPassword);
             Phone.Type("[entry] Confirm Password", NewPassword);
             AssertAlert(Phone.Tap("[tap] Continue"), R.AfterUpdatePasswordMessage);
-            Assert.Equal("GuidePageWelcome", Answer().Page.GetType().Name);
+            Assert.Equal("GuidePageWelcome", PageOf(Answer()));
             Phone.Tap("cancel_white.png");
 
             // The next start signs in with the stored new password.
-            Assert.Equal("MasterContainerPage", Launch().Page.GetType().Name);
+            Assert.Equal("MasterContainerPage", PageOf(Launch()));
             Phone.Tap("[tap] menu");
             Phone.Tap("[tap] More");
             Phone.Tap("[tap] Sign Out");
@@ -128,13 +128,13 @@ namespace TorsaNor.Tests
         {
             SignIn(Olivia, TemporaryPasswordFor(Olivia));
             // Until a new password is chosen, every start comes back here.
-            Assert.Equal("ResetPasswordPage", Launch().Page.GetType().Name);
+            Assert.Equal("ResetPasswordPage", PageOf(Launch()));
 
             Assert.True(Phone.Tap("[tap] Continue").Shows(R.EnterPassword));
             Phone.Type("[entry] New Password", "fresh2024");
             Assert.True(Phone.Tap("[tap] Continue").Shows(R.PasswordPattern));
             Assert.True(Phone.Tap("[tap] Hint").Shows("Your password must follow these requirements"));
-            Assert.Equal("ResetPasswordPage", Phone.Tap("ic_cancel.png").Page.GetType().Name);
+            Assert.Equal("ResetPasswordPage", PageOf(Phone.Tap("ic_cancel.png")));
 
             Phone.Type("[entry] New Password", NewPassword);
             Assert.True(Phone.Tap("[tap] Continue").Shows(R.EnterConfirmPassword));

@@ -7,13 +7,9 @@ namespace TorsaNor.Tests
     /// <summary>First-time setup of a new user, and choosing the current vehicle.</summary>
     public class SetupAndVehicleChoiceTests : PhoneTest
     {
-        const string Nina = "nina.new@example.com";
-        const string NinaPassword = "Setup#2024x";
         const string PendingDevice = "Device 356938035643833";
         const string Civic = "2021 Honda Civic";
         const string Rav4 = "2018 Toyota RAV4";
-
-        static string PageOf(Screen screen) => screen.Page.GetType().Name;
 
         /// <summary>The switch in the given column (1 e-mail, 2 push, 3 SMS) of an alert's row.</summary>
         ScreenItem AlertSwitch(string alert, int column) => Phone.Read()[Phone.Read().Find(alert).Number + column];

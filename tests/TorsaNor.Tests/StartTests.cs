@@ -8,18 +8,18 @@ namespace TorsaNor.Tests
         [Fact]
         public void StartRoutesByTheStoredSignIn()
         {
-            Assert.Equal("LoginPage", Launch().Page.GetType().Name);
+            Assert.Equal("LoginPage", PageOf(Launch()));
 
             // One vehicle: the dashboard, under the guide until it is done or skipped.
-            Assert.Equal("GuidePageWelcome", SignIn(Olivia, OliviaPassword).Page.GetType().Name);
-            Assert.Equal("MasterContainerPage", Phone.Tap("cancel_white.png").Page.GetType().Name);
-            Assert.Equal("MasterContainerPage", Launch().Page.GetType().Name);
+            Assert.Equal("GuidePageWelcome", PageOf(SignIn(Olivia, OliviaPassword)));
+            Assert.Equal("MasterContainerPage", PageOf(Phone.Tap("cancel_white.png")));
+            Assert.Equal("MasterContainerPage", PageOf(Launch()));
 
             Phone.Tap("[tap] menu");
             Phone.Tap("[tap] More");
-            Assert.Equal("LoginPage", Phone.Tap("[tap] Sign Out").Page.GetType().Name);
-            Assert.Equal("LoginPage", Launch().Page.GetType().Name);
-            Assert.Equal("MasterContainerPage", SignIn(Olivia, OliviaPassword).Page.GetType().Name);
+            Assert.Equal("LoginPage", PageOf(Phone.Tap("[tap] Sign Out")));
+            Assert.Equal("LoginPage", PageOf(Launch()));
+            Assert.Equal("MasterContainerPage", PageOf(SignIn(Olivia, OliviaPassword)));
         }
 
         [Fact]
@@ -37,13 +37,13 @@ namespace TorsaNor.Tests
         public void SignInWithAWrongPasswordIsRefused()
         {
             AssertAlert(SignIn(Olivia, "Wrong#2024x"), R.LoginErrorMessage);
-            Assert.Equal("LoginPage", Answer().Page.GetType().Name);
+            Assert.Equal("LoginPage", PageOf(Answer()));
         }
 
         [Fact]
         public void SignInWithTwoVehiclesOpensTheVehicleChoice()
         {
-            Assert.Equal("ToggleVehicle", SignIn(Tom, TomPassword).Page.GetType().Name);
+            Assert.Equal("ToggleVehicle", PageOf(SignIn(Tom, TomPassword)));
         }
 
         [Fact]

@@ -10,8 +10,6 @@ namespace TorsaNor.Tests
         private const string OliviasDevice = "356938035643809";
         private const string NewDevice = "356938035643866";   // activation code NEW10051
 
-        private static string PageOf(Screen screen) => screen.Page.GetType().Name;
-
         private Screen OpenFromSettings(string entry)
         {
             Phone.Tap("[tap] menu");
