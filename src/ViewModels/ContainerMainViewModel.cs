@@ -148,6 +148,7 @@ namespace TorsaNor.ViewModels
                                 ConstantsFiels.newDeviceId = item.DeviceId.Value;
                             }
                             ConstantsFiels.Currentvehicle = item;
+                            ConstantsFiels.IsArmed = item.IsArmed;
                         }
                     }
 
@@ -167,9 +168,8 @@ namespace TorsaNor.ViewModels
                 // fills in later, on whatever thread the call finishes on.
                 GetNotificationList().ConfigureAwait(true);
 
-                // Also not awaited, so the IsArmed check just below sees the value from before
-                // this request. The arm image shown at start may lag the server until the next
-                // refresh.
+                // Also not awaited, so the IsArmed check just below sees the configuration's
+                // value (one vehicle) or the chosen vehicle's (several), not this request's.
                 GetVehicleDetail(ConstantsFiels.newVehicleId).ConfigureAwait(true);
                 if (ConstantsFiels.IsArmed)
                 {
@@ -589,6 +589,7 @@ namespace TorsaNor.ViewModels
                             if (isClicked)
                             {
                                 isClicked = false;
+                                Preferences.Set(InnovativeResource.InnovativeResource.IsLoginKey, InnovativeResource.InnovativeResource.IsLoginFalse);
                                 await Navigation.PushModalAsync(new LoginPage()).ConfigureAwait(true);
                                 isClicked = true;
                             }

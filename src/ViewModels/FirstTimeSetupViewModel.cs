@@ -1226,11 +1226,14 @@ namespace TorsaNor.ViewModels
             {
                 selectedVehicle = value;
 
-                // Clearing the selection shows the vehicle error. Choosing a vehicle does not hide
-                // it again here.
+                // Clearing the selection shows the vehicle error, and choosing a vehicle hides it.
                 if (selectedVehicle == null)
                 {
                     IsVisibleErrorVehicle = true;
+                }
+                else
+                {
+                    IsVisibleErrorVehicle = false;
                 }
                 OnPropertyChanged(nameof(SelectedVehicle));
             }
@@ -1354,10 +1357,9 @@ namespace TorsaNor.ViewModels
                     return;
                 }
                 // Setup is rejected only when both times are exactly midnight and the speed limit
-                // is 0 or null. One non-zero time or a positive speed limit is enough to pass. Two
-                // null times do not trigger this check at all, because null is not equal to
-                // TimeSpan.Zero.
-                if (NotificationEndTime == TimeSpan.Zero && NotificationStarTime == TimeSpan.Zero
+                // is 0 or null. One non-zero time or a positive speed limit is enough to pass. An
+                // untouched (null) time counts as midnight.
+                if ((NotificationEndTime ?? TimeSpan.Zero) == TimeSpan.Zero && (NotificationStarTime ?? TimeSpan.Zero) == TimeSpan.Zero
                     && (SpeedLimit == 0 || SpeedLimit == null))
                 {
                     SpeedLimitError = InnovativeResource.InnovativeResource

@@ -65,12 +65,12 @@ namespace TorsaNor.ViewModels
                 // Each date and time setter reloads trips only once its IsClick flag is set, and
                 // sets the flag after the first assignment, so these constructor assignments never
                 // start a load.
-                TripsStartDate = DateTime.Now.AddDays(-1);
+                TripsStartDate = DateTime.Now.Date.AddDays(-1);
                 // Clearing the flag again right after the assignment means the next start-date
                 // change only re-arms the flag and does not reload; the same happens for the start
                 // time below.
                 TripsStartDateIsClick = false;
-                TripsEndDate = DateTime.Now;
+                TripsEndDate = DateTime.Now.Date;
                 TripsStarTime = DateTime.Now.TimeOfDay;
                 TripsEndTime = DateTime.Now.TimeOfDay;
                 TripsStarTimeIsClick = false;
@@ -181,8 +181,7 @@ namespace TorsaNor.ViewModels
             try
             {
                 IsBusy = true;
-                // The date and the time of day are added together. With the constructor values at
-                // 10:00 this gives the previous day's date at 10:00 plus 10:00, which is 20:00.
+                // The date (midnight) and the time of day are added together.
                 DateTime beginingTime = TripsStartDate.Add(TripsStarTime);
                 DateTime endingTime = TripsEndDate.Add(TripsEndTime);
                 // Invariant formatting keeps the request text independent of the device culture.

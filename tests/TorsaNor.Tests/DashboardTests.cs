@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using TorsaNor.Host;
+using TorsaNor.Utilities;
 using Xunit;
 using R = TorsaNor.InnovativeResource.InnovativeResource;
 
@@ -88,6 +89,7 @@ namespace TorsaNor.Tests
             Phone.Tap("[tap] menu");
             Assert.Equal(new Uri("https://tracker-portal.example"), Browsed(() => Phone.Tap("[tap] Website")));
             Assert.Equal("LoginPage", PageOf(Phone.Tap("[tap] Log Out")));
+            Assert.Equal("LoginPage", PageOf(Launch()));
         }
 
         [Fact]
@@ -132,6 +134,9 @@ namespace TorsaNor.Tests
             AssertAlert(Phone.Tap("[tap] " + R.ArmText), R.AfterDeviceArmMessage);
             var screen = Answer();
             Assert.True(screen.Shows("[tap] " + R.DisArmImage) && screen.Shows("[tap] " + R.DisArmText));
+            // A restart starts with nothing in memory: the dashboard shows the armed state of the configuration.
+            ConstantsFiels.IsArmed = false;
+            Assert.True(Launch().Shows("[tap] " + R.DisArmText));
             AssertAlert(Phone.Tap("[tap] " + R.DisArmText), R.AfterDeviceDisArmMessage);
             screen = Answer();
             Assert.True(screen.Shows("[tap] " + R.ArmImage) && screen.Shows("[tap] " + R.ArmText));

@@ -112,6 +112,16 @@ namespace TorsaNor.Tests
                 previous = date;
             }
             Assert.Contains("Driver · " + R.NoDriverAssignedKey, rows[1]);
+
+            // The window ends at the chosen end date and time: an hour ago leaves out the trip of 0.3 hours ago.
+            var end = DateTime.Now.AddHours(-1);
+            if (end.Date != DateTime.Today)
+            {
+                TypeInto("[date]", 1, Day(-1));
+            }
+            rows = Lines(TypeInto("[time]", 1, end.ToString("H:mm", CultureInfo.InvariantCulture)), "[item]");
+            Assert.Equal(2, rows.Length);
+            Assert.DoesNotContain(rows, row => row.Contains("7.4 mi"));
         }
 
         [Fact]

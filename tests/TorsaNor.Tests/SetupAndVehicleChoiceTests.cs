@@ -63,12 +63,9 @@ namespace TorsaNor.Tests
             SignIn(Nina, NinaPassword);
             Assert.True(Continue().Shows(R.FTSVehicleSelectErrorKey));
 
-            // Both ends of the window at midnight and no speed limit: nothing to notify by.
-            Phone.Pick("[picker] Select a vehicle", PendingDevice);
-            SetTime(0, "7:30");
-            SetTime(0, "0:00");
-            SetTime(1, "7:30");
-            SetTime(1, "0:00");
+            Assert.False(Phone.Pick("[picker] Select a vehicle", PendingDevice).Shows(R.FTSVehicleSelectErrorKey));
+
+            // Both ends of the window untouched (midnight) and no speed limit: nothing to notify by.
             Assert.True(Continue().Shows(R.FTSAccountValidationKey));
 
             // A wrong code gets past the page; the server's refusal is shown and nothing is saved.
