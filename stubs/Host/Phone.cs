@@ -86,7 +86,7 @@ namespace TorsaNor.Host
 
         /// <summary>
         /// Carries out one command as the terminal takes it: tap N, type N TEXT, pick N ITEM, switch N,
-        /// back, or a button of the alert shown; then waits until the app has settled.
+        /// back, network on|off, or a button of the alert shown; then waits until the app has settled.
         /// </summary>
         public Screen Do(string command)
         {
@@ -117,9 +117,14 @@ namespace TorsaNor.Host
                 Back();
                 return;
             }
+            if (verb == "network" && words.Length == 2 && (words[1] == "on" || words[1] == "off"))
+            {
+                Xamarin.Essentials.Connectivity.NetworkAccess = words[1] == "on" ? Xamarin.Essentials.NetworkAccess.Internet : Xamarin.Essentials.NetworkAccess.None;
+                return;
+            }
             if (words.Length < 2 || !int.TryParse(words[1], NumberStyles.None, CultureInfo.InvariantCulture, out var number))
             {
-                throw new ArgumentException("Commands: tap N, type N TEXT, pick N ITEM, switch N, back, or a button of the alert shown.");
+                throw new ArgumentException("Commands: tap N, type N TEXT, pick N ITEM, switch N, back, network on|off, or a button of the alert shown.");
             }
             var item = screen[number];
             var argument = words.Length > 2 ? words[2] : "";

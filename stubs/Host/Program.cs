@@ -1,6 +1,6 @@
 // Stand-in for the phone: starts the app and shows, in this terminal, what its screen would show. Each
-// line of input is a touch: tap N, type N TEXT, pick N ITEM, switch N, back, or a button of the alert
-// shown. The screen is printed again whenever it changes.
+// line of input is a touch: tap N, type N TEXT, pick N ITEM, switch N, back, network on|off, or a button of
+// the alert shown. The screen is printed again whenever it changes.
 using System;
 using TorsaNor.Host;
 

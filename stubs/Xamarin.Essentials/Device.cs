@@ -13,7 +13,8 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        public static NetworkAccess NetworkAccess => NetworkAccess.Internet;
+        /// <summary>The phone's network: on, unless the host switches it off as airplane mode would (`network off`).</summary>
+        public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
     }
 
     public static class DeviceInfo

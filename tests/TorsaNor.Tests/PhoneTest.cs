@@ -42,6 +42,7 @@ namespace TorsaNor.Tests
             }
             Server = await Backend.StartAsync();
             Phone = Phone.Start();
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
         }
 
         public async Task DisposeAsync()
