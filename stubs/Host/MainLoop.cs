@@ -39,6 +39,9 @@ namespace TorsaNor.Host
             }
         }
 
+        /// <summary>What no one caught on the main thread: on a phone, each of these would have ended the app.</summary>
+        public ConcurrentQueue<Exception> Unhandled { get; } = new ConcurrentQueue<Exception>();
+
         /// <summary>Raised on the main thread each time the work queue runs dry.</summary>
         public event Action Idle;
 
@@ -143,6 +146,7 @@ namespace TorsaNor.Host
                     // An exception no one caught would end the app on a phone; here it is shown and
                     // the loop goes on, so the rest of the session can still be looked at.
                     Console.Error.WriteLine("Unhandled on the main thread: " + ex);
+                    Unhandled.Enqueue(ex);
                 }
                 finally
                 {

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' geocoding and geolocation. This host has no GPS and no map service:
-// a place is described from its own coordinates, and asking for the current location fails as on a
+// a place is described from its own coordinates (while the phone's network is on), and asking for the current location fails as on a
 // phone without the feature.
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,11 @@ namespace Xamarin.Essentials
     {
         public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude)
         {
+            if (Connectivity.NetworkAccess != NetworkAccess.Internet)
+            {
+                // A phone's geocoder asks a service on the network.
+                return Task.FromException<IEnumerable<Placemark>>(new System.IO.IOException("The geocoding service cannot be reached."));
+            }
             var place = new Placemark
             {
                 Thoroughfare = string.Format(CultureInfo.InvariantCulture, "{0:0.0000}°{1}", Math.Abs(latitude), latitude < 0 ? "S" : "N"),

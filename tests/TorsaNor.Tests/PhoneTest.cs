@@ -43,12 +43,15 @@ namespace TorsaNor.Tests
             Server = await Backend.StartAsync();
             Phone = Phone.Start();
             Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
+            Phone.Loop.Unhandled.Clear();
         }
 
         public async Task DisposeAsync()
         {
             Phone.Settle();
             await Server.StopAsync();
+            // On a phone, an exception that no one caught ends the app.
+            Assert.Empty(Phone.Loop.Unhandled);
         }
 
         protected Screen Launch() => Phone.Launch(() => new App());
