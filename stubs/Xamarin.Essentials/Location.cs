@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials' geocoding and geolocation. This host has no GPS and no map service:
-// a place is described from its own coordinates (while the phone's network is on), and asking for the current location fails as on a
-// phone without the feature.
+// a place is described from its own coordinates (while the phone's network is on), and asking for the
+// current location fails as on a phone without the feature.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
