@@ -25,7 +25,7 @@ namespace TorsaNor.Services
             try
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
-                string password = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthPassword, InnovativeResource.InnovativeResource.DefaultValue);
+                string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
                 string updatedValue;
                 // The built-in credentials are used only when both stored values are still the
                 // default; if just one was saved, the stored pair is sent, including the default
@@ -86,7 +86,7 @@ namespace TorsaNor.Services
             try
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
-                string password = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthPassword, InnovativeResource.InnovativeResource.DefaultValue);
+                string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
                 string updatedValue;
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
@@ -133,7 +133,7 @@ namespace TorsaNor.Services
             try
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
-                string password = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthPassword, InnovativeResource.InnovativeResource.DefaultValue);
+                string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
                 string updatedValue;
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
@@ -183,7 +183,7 @@ namespace TorsaNor.Services
             try
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
-                string password = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthPassword, InnovativeResource.InnovativeResource.DefaultValue);
+                string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
                 string updatedValue;
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
@@ -230,7 +230,7 @@ namespace TorsaNor.Services
             try
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
-                string password = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthPassword, InnovativeResource.InnovativeResource.DefaultValue);
+                string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
                 string updatedValue;
 
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
@@ -282,7 +282,7 @@ namespace TorsaNor.Services
             try
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
-                string password = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthPassword, InnovativeResource.InnovativeResource.DefaultValue);
+                string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
                 string updatedValue;
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {

@@ -50,7 +50,8 @@ namespace TorsaNor.ViewModels
 				if (IsRememberMe)
 				{
 					UserName = Preferences.Get(InnovativeResource.InnovativeResource.RememberUserNameValue, string.Empty);
-					Password = Preferences.Get(InnovativeResource.InnovativeResource.RememberPasswordValue, string.Empty);
+					// The remembered password is in secure storage; the field is filled when it has been read.
+					SecureStorage.GetAsync(InnovativeResource.InnovativeResource.RememberPasswordValue).ContinueWith(read => Password = read.Result ?? string.Empty, TaskScheduler.FromCurrentSynchronizationContext());
 
 				}
             }
@@ -302,18 +303,21 @@ namespace TorsaNor.ViewModels
                     if (IsRememberMe)
                     {
                         Preferences.Set(InnovativeResource.InnovativeResource.RememberUserNameValue, UserName);
-                        Preferences.Set(InnovativeResource.InnovativeResource.RememberPasswordValue, Password);
+                        await SecureStorage.SetAsync(InnovativeResource.InnovativeResource.RememberPasswordValue, Password);
 
                     }
                     else
                     {
                         Preferences.Set(InnovativeResource.InnovativeResource.RememberUserNameValue, string.Empty);
-                        Preferences.Set(InnovativeResource.InnovativeResource.RememberPasswordValue, string.Empty);
+                        await SecureStorage.SetAsync(InnovativeResource.InnovativeResource.RememberPasswordValue, string.Empty);
 
                     }
                     IsBusy = true;
                     Preferences.Set(InnovativeResource.InnovativeResource.NewBasicAuthUserId, UserName);
-                    Preferences.Set(InnovativeResource.InnovativeResource.NewBasicAuthPassword, Password);
+                    await SecureStorage.SetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword, Password);
+                    // A password that an earlier version kept in plain preferences is blanked there.
+                    Preferences.Set(InnovativeResource.InnovativeResource.NewBasicAuthPassword, InnovativeResource.InnovativeResource.DefaultValue);
+                    Preferences.Set(InnovativeResource.InnovativeResource.RememberPasswordValue, InnovativeResource.InnovativeResource.DefaultValue);
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
                         ConstantsFiels.GetCongigurationList = await GetUserConfigurationService.GetUserConfiguration();

@@ -1136,10 +1136,10 @@ namespace TorsaNor.ViewModels
                 if (Helper.IsStatusCode)
                 {
                     IsBusy = false;
-                    // The new password is stored under NewBasicAuthPassword, presumably so later
-                    // authenticated calls can use it. This happens before the fields are cleared,
+                    // The new password is kept in secure storage under NewBasicAuthPassword, so later
+                    // authenticated calls use it. This happens before the fields are cleared,
                     // since clearing them would lose the value.
-                    Preferences.Set(InnovativeResource.InnovativeResource.NewBasicAuthPassword, Password);
+                    await SecureStorage.SetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword, Password).ConfigureAwait(true);
 
                     // Setting an empty string does not show the errors again, because the setters
                     // only hide errors.

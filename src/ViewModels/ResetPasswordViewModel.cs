@@ -240,7 +240,7 @@ namespace TorsaNor.ViewModels
                 if (Helper.IsStatusCode)
                 {
                     IsBusy = false;
-                    Preferences.Set(InnovativeResource.InnovativeResource.NewBasicAuthPassword, Password);
+                    await SecureStorage.SetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword, Password).ConfigureAwait(true);
                     Password = string.Empty;
                     ConfirmPassword = string.Empty;
                     await Application.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.AlertMessageHeader, InnovativeResource.InnovativeResource.AfterUpdatePasswordMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);

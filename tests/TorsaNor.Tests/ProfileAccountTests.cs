@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using TorsaNor.Host;
@@ -128,6 +130,7 @@ namespace TorsaNor.Tests
             Phone.Type("[entry] Confirm Password", "Better#2025x");
             AssertAlert(Phone.Tap("[button] Save Password"), R.AfterUpdatePasswordMessage);
             Answer();
+            Assert.DoesNotContain("Better#2025x", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorsaNor", "preferences.json")));
 
             // The stored sign-in now carries the new password, which the server accepts.
             Assert.Equal("MasterContainerPage", PageOf(Launch()));

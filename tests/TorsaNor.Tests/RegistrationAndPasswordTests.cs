@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 using R = TorsaNor.InnovativeResource.InnovativeResource;
@@ -112,6 +114,7 @@ namespace TorsaNor.Tests
             AssertAlert(Phone.Tap("[tap] Continue"), R.AfterUpdatePasswordMessage);
             Assert.Equal("GuidePageWelcome", PageOf(Answer()));
             Phone.Tap("cancel_white.png");
+            Assert.DoesNotContain(NewPassword, File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorsaNor", "preferences.json")));
 
             // The next start signs in with the stored new password.
             Assert.Equal("MasterContainerPage", PageOf(Launch()));

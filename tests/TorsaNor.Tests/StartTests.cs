@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 using R = TorsaNor.InnovativeResource.InnovativeResource;
 
@@ -13,6 +15,8 @@ namespace TorsaNor.Tests
             // One vehicle: the dashboard, under the guide until it is done or skipped.
             Assert.Equal("GuidePageWelcome", PageOf(SignIn(Olivia, OliviaPassword)));
             Assert.Equal("MasterContainerPage", PageOf(Phone.Tap("cancel_white.png")));
+            // The password that signs the next start's calls is not kept in the plain preferences.
+            Assert.DoesNotContain(OliviaPassword, File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorsaNor", "preferences.json")));
             Assert.Equal("MasterContainerPage", PageOf(Launch()));
 
             Phone.Tap("[tap] menu");
