@@ -134,7 +134,7 @@ namespace TorsaNor.ViewModels
             // and clears the busy flag.
             try
             {
-                Regex validateEmailRegex = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$");
+                Regex validateEmailRegex = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
                 // The empty check runs before the pattern so that a blank field gets its own
                 // message rather than the invalid-format one.
                 if (string.IsNullOrEmpty(Email))

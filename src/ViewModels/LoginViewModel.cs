@@ -281,7 +281,7 @@ namespace TorsaNor.ViewModels
             try
             {
                 
-                Regex regex = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
+                Regex regex = new Regex(@"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$");
                 if (UserName == null || UserName.Length == 0)
                 {
                     UserNameError = InnovativeResource.InnovativeResource.LoginEmail;

@@ -776,7 +776,7 @@ namespace TorsaNor.ViewModels
             try
             {
 
-                Regex isValidEmail = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$");
+                Regex isValidEmail = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
                 if (string.IsNullOrEmpty(Name))
                 {
                     NameError = InnovativeResource.InnovativeResource.EnterName;
@@ -922,6 +922,8 @@ namespace TorsaNor.ViewModels
                 // straight after the PUT, before any other service call can overwrite it.
                 if (Helper.IsStatusCode)
                 {
+                    // The server now knows the user by the saved e-mail, so later calls sign with it.
+                    Preferences.Set(InnovativeResource.InnovativeResource.NewBasicAuthUserId, Email);
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
                         // Refreshes the cached configuration so that other screens and the next

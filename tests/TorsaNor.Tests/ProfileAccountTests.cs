@@ -47,6 +47,7 @@ namespace TorsaNor.Tests
             Assert.Equal(OliviaAlerts, Alerts(profile));
 
             Phone.Type("[entry] Name", "Olivia O. Owner");
+            Phone.Type("[entry] E-mail", "olivia.owner@example.travel");
             foreach (var toggle in Switches(Phone.Read()))
             {
                 Phone.Do("switch " + toggle.Number);
@@ -56,6 +57,7 @@ namespace TorsaNor.Tests
 
             profile = OpenProfile();
             Assert.True(profile.Shows("[entry] Name: Olivia O. Owner"));
+            Assert.True(profile.Shows("[entry] E-mail: olivia.owner@example.travel"));
             Assert.Equal(string.Concat(OliviaAlerts.Select(c => c == '1' ? '0' : '1')), Alerts(profile));
 
             Launch();

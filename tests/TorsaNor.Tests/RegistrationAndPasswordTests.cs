@@ -94,6 +94,10 @@ namespace TorsaNor.Tests
             Assert.True(Phone.Tap("[button] Continue").Shows(R.EnterEmailRegistration));
             Phone.Type("[entry] Email", "olivia.owner");
             Assert.True(Phone.Tap("[button] Continue").Shows(R.InvalidEmailId));
+            // A top-level domain of more than four letters is valid: the server is asked.
+            Phone.Type("[entry] Email", "nobody@example.travel");
+            AssertAlert(Phone.Tap("[button] Continue"), R.APIErrorMessage);
+            Answer();
             Phone.Type("[entry] Email", "nobody@example.com");
             AssertAlert(Phone.Tap("[button] Continue"), R.APIErrorMessage);
             Assert.Equal("ForgetPasswordPage", PageOf(Answer()));

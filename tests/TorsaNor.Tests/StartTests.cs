@@ -35,6 +35,10 @@ namespace TorsaNor.Tests
             Assert.True(Phone.Tap("[button] Sign in").Shows(R.LoginPassword));
             Phone.Type("[entry] Password", OliviaPassword);
             Assert.True(Phone.Tap("[button] Sign in").Shows(R.LoginValidEmail));
+            // A top-level domain of more than four letters is valid: the server is asked, and knows no such account.
+            Phone.Type("[entry] Email", "olivia.owner@example.travel");
+            AssertAlert(Phone.Tap("[button] Sign in"), R.LoginErrorMessage);
+            Answer();
         }
 
         [Fact]
