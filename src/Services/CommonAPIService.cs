@@ -48,9 +48,8 @@ namespace TorsaNor.Services
                 var jsonstring = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                 // A success status alone is not enough here: the body must also carry the expected
                 // media type, otherwise it is treated as an error and copied into
-                // Helper.ErrorMessage. A response with no Content-Type header makes ContentType
-                // null and lands in the NullReferenceException handler.
-                if (response.IsSuccessStatusCode && response.Content.Headers.ContentType.MediaType == InnovativeResource.InnovativeResource.ApplicationContentType)
+                // Helper.ErrorMessage. A response with no Content-Type header counts as an error too.
+                if (response.IsSuccessStatusCode && response.Content.Headers.ContentType?.MediaType == InnovativeResource.InnovativeResource.ApplicationContentType)
                 {
                     resobj = jsonstring;
                     Helper.IsStatusCode = true;

@@ -158,16 +158,18 @@ namespace TorsaNor.ViewModels
                     IsBusy = true;
                     StringContent Forgetemail = new StringContent(Email);
                     postData.Add(Forgetemail, InnovativeResource.ForgotPasswordEmalText);
-                    // With no network the service is not called, so Helper.IsStatusCode keeps its
-                    // earlier value. It is reset to false at the end of each attempt, so an
-                    // offline attempt falls through to the API error alert.
+                    // With no network the service is not called and the attempt ends with the
+                    // alert, so Helper.IsStatusCode, which still holds an earlier call's result, is
+                    // not read.
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
                         await ForgotPasswordService.PostForgotPasswrd(postData).ConfigureAwait(true);
                     }
                     else
                     {
+                        IsBusy = false;
                         await Application.Current.MainPage.DisplayAlert(InnovativeResource.InternetConnetionHeader, InnovativeResource.InternetConnectionMessage, InnovativeResource.CancelButton).ConfigureAwait(true);
+                        return;
                     }
 
                     Forgetemail.Dispose();

@@ -906,8 +906,8 @@ namespace TorsaNor.ViewModels
                     userphone = new StringContent(Convert.ToString(phone, CultureInfo.InvariantCulture));
                     postData.Add(userphone, InnovativeResource.InnovativeResource.ProfilePhone);
                 }
-                // IsBusy is set before the connectivity check. The offline branch below returns
-                // without clearing it.
+                // IsBusy is set before the connectivity check. The offline branch below clears it
+                // and returns.
                 IsBusy = true;
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
@@ -915,6 +915,7 @@ namespace TorsaNor.ViewModels
                 }
                 else
                 {
+                    IsBusy = false;
                     await Application.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.InternetConnetionHeader, InnovativeResource.InnovativeResource.InternetConnectionMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
                     return;
                 }
@@ -958,6 +959,7 @@ namespace TorsaNor.ViewModels
             catch (Exception e)
             {
                 HandleException.GlobalError(e);
+                IsBusy = false;
             }
         }
         //Popup cancel click
@@ -994,6 +996,7 @@ namespace TorsaNor.ViewModels
             catch (Exception e)
             {
                 HandleException.GlobalError(e);
+                IsBusy = false;
             }
         }
 
@@ -1022,6 +1025,7 @@ namespace TorsaNor.ViewModels
             catch (Exception e)
             {
                 HandleException.GlobalError(e);
+                IsBusy = false;
             }
         }
         //Update popup open event

@@ -232,7 +232,9 @@ namespace TorsaNor.ViewModels
                     }
                     else
                     {
+                        IsBusy = false;
                         await Application.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.InternetConnetionHeader, InnovativeResource.InnovativeResource.InternetConnectionMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
+                        return;
                     }
                     resPassword.Dispose();
                     resConfirmPassword.Dispose();

@@ -84,6 +84,12 @@ namespace TorsaNor.Tests
             var screen = Phone.Tap("[button] Save");
             Assert.True(screen.Shows(R.ProfileInvalidPhone));
             Assert.Null(screen.Alert);
+
+            // Offline: the connection alert, after which the page is no longer busy.
+            Phone.Type("[entry] Emergency contact phone", "");
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
+            AssertAlert(Phone.Tap("[button] Save"), R.InternetConnectionMessage);
+            Assert.False(Answer().Shows("(busy)"));
         }
 
         [Fact]

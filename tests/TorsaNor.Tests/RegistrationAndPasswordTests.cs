@@ -89,6 +89,20 @@ namespace TorsaNor.Tests
         [Fact]
         public void ForgotPasswordChecksTheAddressAndCancelReturnsToSignIn()
         {
+            // Offline, after a session's calls succeeded: only the connection alert, and the page stays.
+            SignInToDashboard();
+            Phone.Tap("[tap] menu");
+            Phone.Tap("[tap] More");
+            Phone.Tap("[tap] Sign Out");
+            Phone.Tap("[tap] Click here");
+            Phone.Type("[entry] Email", Olivia);
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
+            AssertAlert(Phone.Tap("[button] Continue"), R.InternetConnectionMessage);
+            var offline = Answer();
+            Assert.Null(offline.Alert);
+            Assert.Equal("ForgetPasswordPage", PageOf(offline));
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
+
             Launch();
             Phone.Tap("[tap] Click here");
             Assert.True(Phone.Tap("[button] Continue").Shows(R.EnterEmailRegistration));
@@ -149,6 +163,15 @@ namespace TorsaNor.Tests
             var mismatch = Phone.Tap("[tap] Continue");
             Assert.True(mismatch.Shows(R.PasswordMismatchError));
             Assert.Null(mismatch.Alert);
+
+            // Offline: only the connection alert; nothing is changed and the page stays.
+            Phone.Type("[entry] Confirm Password", NewPassword);
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
+            AssertAlert(Phone.Tap("[tap] Continue"), R.InternetConnectionMessage);
+            var offline = Answer();
+            Assert.Null(offline.Alert);
+            Assert.Equal("ResetPasswordPage", PageOf(offline));
+            Assert.False(offline.Shows("(busy)"));
         }
     }
 }
