@@ -209,6 +209,8 @@ namespace TorsaNor.ViewModels
                     await Application.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.InternetConnetionHeader,
                                                 InnovativeResource.InnovativeResource.InternetConnectionMessage,
                                                 InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
+                    // Nothing was sent, so the message and the popup stay for another try.
+                    return;
                 }
                 // If the request succeeded
                 if (Helper.IsStatusCode)

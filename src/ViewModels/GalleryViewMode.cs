@@ -398,16 +398,17 @@ namespace TorsaNor.ViewModels
                     postData.Add(vehicleId, InnovativeResource.GalleryId);                  
                     postData.Add(stdt, InnovativeResource.GalleryStartAt);
                     GalleryResponseModel res = new GalleryResponseModel();
-                    // When offline, res stays an empty model. If a previous call left
-                    // Helper.IsStatusCode true, the success branch would read res.Images from this
-                    // empty model.
+                    // When offline, only the alert is shown: Helper.IsStatusCode still tells of an
+                    // earlier call, so the list and the filter choices are left as they are.
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
                        res = await GalleryService.PostGallery(postData).ConfigureAwait(true);
                     }
                     else
                     {
+                        IsBusy = false;
                         await Application.Current.MainPage.DisplayAlert(InnovativeResource.InternetConnetionHeader, InnovativeResource.InternetConnectionMessage, InnovativeResource.CancelButton).ConfigureAwait(true);
+                        return;
                     }
 
                     if (Helper.IsStatusCode)

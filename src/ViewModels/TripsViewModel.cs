@@ -197,8 +197,8 @@ namespace TorsaNor.ViewModels
                     postData.Add(vehicleId, InnovativeResource.InnovativeResource.TripsIdKey);
                     postData.Add(stdt, InnovativeResource.InnovativeResource.TripsStartAtKey);
                     TripsResponseModel res = new TripsResponseModel();
-                    // When offline, res stays an empty response model and only the alert is shown.
-                    // Whether the list is rebuilt still depends on Helper.IsStatusCode.
+                    // When offline, only the alert is shown: Helper.IsStatusCode still tells of an
+                    // earlier call, so the list is left as it is.
                     NetworkAccess currentStatus = Connectivity.NetworkAccess;
                     if (currentStatus == NetworkAccess.Internet)
                     {
@@ -206,7 +206,9 @@ namespace TorsaNor.ViewModels
                     }
                     else
                     {
+                        IsBusy = false;
                         await Application.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.InternetConnetionHeader, InnovativeResource.InnovativeResource.InternetConnectionMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
+                        return;
                     }
 
                     ObservableCollection<TripsModel> datalist = new ObservableCollection<TripsModel>();

@@ -93,6 +93,12 @@ namespace TorsaNor.Tests
             Assert.Empty(Lines(screen, "[item]"));
             Assert.True(screen.Shows($"({R.SelectEventKey})"));
             AssertAlert(TypeInto("[time]", 1, "0:00"), Refused);
+
+            // Offline, the alert says so and no earlier answer follows it.
+            Answer();
+            Phone.Do("network off");
+            AssertAlert(TypeInto("[time]", 1, "1:00"), R.InternetConnectionMessage);
+            Assert.Null(Answer().Alert);
         }
 
         [Fact]
@@ -134,6 +140,12 @@ namespace TorsaNor.Tests
             AssertAlert(screen, R.AfterTripsNoFoundKey);
             Assert.Empty(Lines(Answer(), "[item]"));
             AssertAlert(TypeInto("[time]", 1, "0:00"), Refused);
+
+            // Offline, the alert says so and no earlier answer follows it.
+            Answer();
+            Phone.Do("network off");
+            AssertAlert(TypeInto("[time]", 1, "1:00"), R.InternetConnectionMessage);
+            Assert.Null(Answer().Alert);
         }
 
         [Fact]

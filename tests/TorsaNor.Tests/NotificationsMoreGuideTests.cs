@@ -98,6 +98,13 @@ namespace TorsaNor.Tests
             Assert.Null(refused.Alert);
             Assert.True(refused.Shows(R.FeedbackMessage));
             Assert.False(Phone.Type("[editor]", "Thanks").Shows(R.FeedbackMessage));
+
+            // Offline, nothing is sent: no thanks follow the alert, and the message stays for another try.
+            Phone.Do("network off");
+            AssertAlert(Phone.Tap("[button] Save"), R.InternetConnectionMessage);
+            var offline = Answer();
+            Assert.Null(offline.Alert);
+            Assert.True(offline.Shows("[editor] Write here: Thanks"));
         }
 
         [Fact]
