@@ -30,9 +30,9 @@ namespace TorsaNor.Views
                 Xamarin.Forms.Application.Current.On<iOS>().SetEnableAccessibilityScalingForNamedFontSizes(false);
                 InitializeComponent();
 
-                // Handlers are attached to static view model events, so each new page adds another
-                // subscriber. The trip is assigned after the camera handler is attached and before
-                // the route handlers are attached.
+                // Handlers are attached to static view model events while the page is shown (see
+                // OnDisappearing). The trip is assigned after the camera handler is attached and
+                // before the route handlers are attached.
                 TripsPlayBackViewModel.setInitiaCameraUpdate += SetZoomLevel;
                 TripsPlayBackViewModel.SelectedTrip = TripDetail;
                 TripsPlayBackViewModel.calcluateRoute += Calculate;
@@ -45,6 +45,42 @@ namespace TorsaNor.Views
                 Utilities.HandleException.GlobalError(ex);
             }
         }
+
+        private bool handlersDetached;
+
+        /// <summary>
+        /// Attaches the handlers again when the page shows after OnDisappearing; the first time,
+        /// the constructor has attached them already.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (handlersDetached)
+            {
+                handlersDetached = false;
+                TripsPlayBackViewModel.setInitiaCameraUpdate += SetZoomLevel;
+                TripsPlayBackViewModel.calcluateRoute += Calculate;
+                TripsPlayBackViewModel.updateLocationPostion += Update;
+                TripsPlayBackViewModel.updateProgressBar += UpdateProgressbar;
+                TripsPlayBackViewModel.resetLocationPostion += ResetMap;
+            }
+        }
+
+        /// <summary>
+        /// The events are static: without this, a closed page stays alive and its handlers keep
+        /// drawing on its old map at every tick of a later playback.
+        /// </summary>
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            handlersDetached = true;
+            TripsPlayBackViewModel.setInitiaCameraUpdate -= SetZoomLevel;
+            TripsPlayBackViewModel.calcluateRoute -= Calculate;
+            TripsPlayBackViewModel.updateLocationPostion -= Update;
+            TripsPlayBackViewModel.updateProgressBar -= UpdateProgressbar;
+            TripsPlayBackViewModel.resetLocationPostion -= ResetMap;
+        }
+
         private Polyline TracedPolyLine = new Polyline();
         /// <summary>
         /// Runs once per position tick from the view model. When exactly one pin is on the map
@@ -87,8 +123,12 @@ namespace TorsaNor.Views
                         map.Polylines?.FirstOrDefault()?.Positions?.Remove(preveousPosition);
 
                         TracedPolyLine.Positions.Add(new Position(position.Latitude, position.Longitude));
-                        // The same TracedPolyLine instance is added again on every tick.
-                        map.Polylines.Add(TracedPolyLine);
+                        // The traced line goes on the map at its first step, once it has two
+                        // points; later steps only lengthen it.
+                        if (!map.Polylines.Contains(TracedPolyLine))
+                        {
+                            map.Polylines.Add(TracedPolyLine);
+                        }
                     }
                     else
                     {

@@ -189,7 +189,9 @@ namespace TorsaNor.Tests
             Assert.Equal(paused, At(Lines(screen, "pin ")[0]));
             Assert.True(screen.Shows("[tap] " + R.PlayImage));
             Phone.Tap(R.PlayImage);
-            Until(s => At(Lines(s, "pin ")[0]) != paused);
+            screen = Until(s => At(Lines(s, "pin ")[0]) != paused);
+            // Two lines on the map, the route and the traced line, however many steps were taken.
+            Assert.Equal(2, ((Xamarin.Forms.GoogleMaps.Map)screen.Find("[map").Element).Polylines.Count);
 
             screen = Phone.Tap("ic_stop");
             Assert.Equal(start, At(Lines(screen, "pin ")[0]));
@@ -197,6 +199,17 @@ namespace TorsaNor.Tests
             Assert.True(screen.Shows("[progress 0 %]") && screen.Shows(stamp) && screen.Shows("[tap] " + R.PlayImage));
 
             Assert.Equal("TripsPage", PageOf(Phone.Tap("ic_cancel.png")));
+
+            // A phone's popup platform tells the page that it has appeared and, once closed, disappeared;
+            // the next playback runs on its own map and leaves the closed one where it stopped.
+            var closed = (Xamarin.Forms.GoogleMaps.Map)opened.Find("[map").Element;
+            var stopped = closed.Pins[0].Position;
+            ((Xamarin.Forms.IPageController)opened.Page).SendAppearing();
+            ((Xamarin.Forms.IPageController)opened.Page).SendDisappearing();
+            Phone.Tap("[tap] Marco Owner · Distance");
+            start = At(Lines(Until(s => s.Shows("Trip started")), "pin ")[0]);
+            Until(s => At(Lines(s, "pin ")[0]) != start);
+            Assert.Equal(stopped, closed.Pins[0].Position);
         }
     }
 }
