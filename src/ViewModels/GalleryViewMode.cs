@@ -466,9 +466,9 @@ namespace TorsaNor.ViewModels
                 using (WebClient webClient = new WebClient())
                 {
                     string source = image.Source;
-                    // The download is synchronous, so the UI thread is blocked until the whole
-                    // image arrives.
-                    byte[] data = webClient.DownloadData(source);
+                    // The download is awaited, so the UI thread stays free and shows the busy
+                    // indicator until the whole image arrives.
+                    byte[] data = await webClient.DownloadDataTaskAsync(source).ConfigureAwait(true);
                     EmailMessage message = new EmailMessage
                     {
                         Subject = InnovativeResource.ImageShareSubKey,
