@@ -31,6 +31,8 @@ namespace Rg.Plugins.Popup.Services
                 // Parented to the main page, so the popup's Navigation reaches the app's navigation.
                 page.Parent = Application.Current?.MainPage;
                 stack.Add(page);
+                // Shown above the page below it, which stays shown too.
+                ((IPageController)page).SendAppearing();
                 return Task.CompletedTask;
             }
 
@@ -40,7 +42,9 @@ namespace Rg.Plugins.Popup.Services
                 // reaches the app's navigation.
                 if (stack.Count > 0)
                 {
+                    var page = stack[stack.Count - 1];
                     stack.RemoveAt(stack.Count - 1);
+                    ((IPageController)page).SendDisappearing();
                 }
                 return Task.CompletedTask;
             }

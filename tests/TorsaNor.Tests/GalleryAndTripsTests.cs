@@ -200,12 +200,9 @@ namespace TorsaNor.Tests
 
             Assert.Equal("TripsPage", PageOf(Phone.Tap("ic_cancel.png")));
 
-            // A phone's popup platform tells the page that it has appeared and, once closed, disappeared;
-            // the next playback runs on its own map and leaves the closed one where it stopped.
+            // The next playback runs on its own map and leaves the closed one where it stopped.
             var closed = (Xamarin.Forms.GoogleMaps.Map)opened.Find("[map").Element;
             var stopped = closed.Pins[0].Position;
-            ((Xamarin.Forms.IPageController)opened.Page).SendAppearing();
-            ((Xamarin.Forms.IPageController)opened.Page).SendDisappearing();
             Phone.Tap("[tap] Marco Owner · Distance");
             start = At(Lines(Until(s => s.Shows("Trip started")), "pin ")[0]);
             Until(s => At(Lines(s, "pin ")[0]) != start);
