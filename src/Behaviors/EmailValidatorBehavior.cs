@@ -7,7 +7,7 @@ namespace TorsaNor.Behaviors
     /// </summary>
     public class EmailValidatorBehavior : EntryValidatorBehavior
     {
-        private static readonly Regex EmailPattern = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$");
+        private static readonly Regex EmailPattern = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
 
         protected override bool IsValid(string text) => text != null && EmailPattern.IsMatch(text);
     }

@@ -313,7 +313,7 @@ namespace TorsaNor.ViewModels
         /// </summary>
         bool IsContactValid()
         {
-            Regex isValidEmail = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$");
+            Regex isValidEmail = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
             // The numeric keyboard still offers signs and separators, so digits are checked, not
             // only the length.
             Regex isValidPhone = new Regex("^[0-9]{10}$");

@@ -217,7 +217,7 @@ namespace TorsaNor.ViewModels
             {
                 // The e-mail pattern and the password rules are the ones forgot password and the
                 // password reset use, so all three screens accept the same values.
-                Regex validateEmailRegex = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$");
+                Regex validateEmailRegex = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
                 Regex validatePhoneRegex = new Regex("^[0-9]{10}$");
                 Regex ContainsDigit = new Regex("[0-9]+");
                 Regex ContainsUpperCase = new Regex("[A-Z]+");

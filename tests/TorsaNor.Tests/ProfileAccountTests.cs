@@ -203,10 +203,10 @@ namespace TorsaNor.Tests
 
             Assert.True(Phone.Tap("[tap] Add a contact.").Shows("Add Contact"));
             Phone.Type("[entry] Name", "Ana Sister");
-            Phone.Type("[entry] Email", "ana.sister@example.com");
+            Phone.Type("[entry] Email", "ana.sister@example.travel");
             Phone.Type("[entry] Phone", "6025550133");
             AssertAlert(Phone.Tap("[button] Save"), R.AfterContactSavedMessage);
-            Assert.True(Answer().Shows("[row] Name · Ana Sister · Phone · 6025550133 · Email · ana.sister@example.com"));
+            Assert.True(Answer().Shows("[row] Name · Ana Sister · Phone · 6025550133 · Email · ana.sister@example.travel"));
 
             Assert.True(Phone.Tap("[tap] Name · Marco Owner").Shows("Update Contact"));
             Phone.Type("[entry] Phone", "6025550199");
@@ -232,7 +232,7 @@ namespace TorsaNor.Tests
             Assert.True(Phone.Tap("[button] Save").Shows(R.EnterEmailRegistration));
             Phone.Type("[entry] Email", "ana.sister@example");
             Assert.True(Phone.Tap("[button] Save").Shows(R.InvalidEmailId));
-            Phone.Type("[entry] Email", "ana.sister@example.com");
+            Phone.Type("[entry] Email", "ana.sister@example.travel");
             Phone.Type("[entry] Phone", "602-555-0133");
             var screen = Phone.Tap("[button] Save");
             Assert.True(screen.Shows(R.EnterPhone));

@@ -25,7 +25,7 @@ namespace TorsaNor.Tests
         void FillRegistration(string code)
         {
             Phone.Type("[entry] Name", "Rita Reg");
-            Phone.Type("[entry] Email", "rita.reg@example.com");
+            Phone.Type("[entry] Email", "rita.reg@example.travel");
             Phone.Type("[entry] Phone", "5551234567");
             Phone.Type("[entry] Password", NewPassword);
             Phone.Type("[entry] Enter Activation Code", code);
@@ -40,7 +40,7 @@ namespace TorsaNor.Tests
             AssertAlert(Phone.Tap("[button] Register"), R.AfterRegistrationMessage);
             Assert.Equal("LoginPage", PageOf(Answer()));
 
-            Phone.Type("[entry] Email", "rita.reg@example.com");
+            Phone.Type("[entry] Email", "rita.reg@example.travel");
             Phone.Type("[entry] Password", NewPassword);
             Assert.Equal("FirstTimeSetupPage", PageOf(Phone.Tap("[button] Sign in")));
         }
@@ -55,7 +55,7 @@ namespace TorsaNor.Tests
             Assert.True(Phone.Tap("[button] Register").Shows(R.EnterEmailRegistration));
             Phone.Type("[entry] Email", "rita.reg@");
             Assert.True(Phone.Tap("[button] Register").Shows(R.InvalidEmailId));
-            Phone.Type("[entry] Email", "rita.reg@example.com");
+            Phone.Type("[entry] Email", "rita.reg@example.travel");
             Phone.Type("[entry] Phone", "55512");
             Assert.True(Phone.Tap("[button] Register").Shows(R.EnterPhone));
             Phone.Type("[entry] Phone", "5551234567");
@@ -72,7 +72,7 @@ namespace TorsaNor.Tests
             Assert.NotEqual(R.AfterRegistrationMessage, refused.Alert.Message);
             var after = Answer();
             Assert.Equal("UserRegistrationPage", PageOf(after));
-            Assert.True(after.Shows("rita.reg@example.com"));
+            Assert.True(after.Shows("rita.reg@example.travel"));
         }
 
         [Fact]
