@@ -111,13 +111,13 @@ namespace TorsaNor.ViewModels
                 }
                 else
                 {
+                    IsActivationCodeErrorVisible = false;
                     IsBusy = true;
                     using var postData = new MultipartFormDataContent();
                     var DeviceCode = new StringContent(ActivationCode);
                     postData.Add(DeviceCode, InnovativeResource.InnovativeResource.ActivationCode);
-                    // Offline, nothing is posted, but execution still falls through to the status
-                    // check below, so a result left in Helper by an earlier request decides which
-                    // alert follows.
+                    // Offline, nothing is posted: the connectivity alert is all that is shown, and
+                    // a result left in Helper by an earlier request is not read.
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
 
@@ -125,7 +125,9 @@ namespace TorsaNor.ViewModels
                     }
                     else
                     {
+                        IsBusy = false;
                         await Application.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.InternetConnetionHeader, InnovativeResource.InnovativeResource.InternetConnectionMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
+                        return;
                     }
                     if (Helper.IsStatusCode)
                     {

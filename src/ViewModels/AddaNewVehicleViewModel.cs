@@ -648,8 +648,7 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                // IsBusy is reset in both result branches, but not when an exception reaches the
-                // catch block.
+                // IsBusy is reset in both result branches, offline, and in the catch block.
                 this.IsBusy = true;
                 using (var postData = new MultipartFormDataContent())
                 {
@@ -716,12 +715,13 @@ namespace TorsaNor.ViewModels
                     }
                     else
                     {
+                        // Nothing was posted, so a result left in Helper by an earlier request is
+                        // not read.
+                        this.IsBusy = false;
                         await App.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.InternetConnetionHeader, InnovativeResource.InnovativeResource.InternetConnectionMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
+                        return;
                     }
 
-                    // This branch runs even when the post was skipped for lack of a connection, so
-                    // the result depends on whatever Helper.IsStatusCode and Helper.ErrorMessage
-                    // hold at this point.
                     if (Helper.IsStatusCode)
                     {
                         this.IsBusy = false;
@@ -757,6 +757,7 @@ namespace TorsaNor.ViewModels
             catch (Exception ex)
             {
                 HandleException.GlobalError(ex);
+                this.IsBusy = false;
             }
         }
 
@@ -818,7 +819,7 @@ namespace TorsaNor.ViewModels
                     await App.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.InternetConnetionHeader, InnovativeResource.InnovativeResource.InternetConnectionMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
                 }
             }
-            catch (Exception ex) when (ex is InvalidProgramException || ex is NullReferenceException)
+            catch (Exception ex)
             {
                 HandleException.GlobalError(ex);
             }

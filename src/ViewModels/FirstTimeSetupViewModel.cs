@@ -1564,7 +1564,7 @@ namespace TorsaNor.ViewModels
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleSpeedingBySmsKey);
                     // With no network the form is not sent. The user sees only the connectivity
-                    // alert, and the code then goes on to the status check below.
+                    // alert, and the status check below is skipped.
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
                         await UpdateSetupStatusService.PutUpdateSetupStatus(postData)
@@ -1572,6 +1572,7 @@ namespace TorsaNor.ViewModels
                     }
                     else
                     {
+                        IsBusy = false;
                         await Application.Current.MainPage.DisplayAlert
                                   (InnovativeResource.InnovativeResource
                                   .InternetConnetionHeader,
@@ -1579,12 +1580,11 @@ namespace TorsaNor.ViewModels
                                   .InternetConnectionMessage,
                                   InnovativeResource.InnovativeResource.CancelButton)
                                   .ConfigureAwait(true);
+                        return;
                     }
                 }
-                // Helper.IsStatusCode is shared state, read after the service call. When there is
-                // no internet the call is skipped, so the outcome depends on whatever value the
-                // flag already holds. It is cleared to false at the end of the try block, so a
-                // later submit does not see a stale success.
+                // Helper.IsStatusCode is shared state, read right after the service call. It is
+                // cleared to false at the end of the try block.
                 if (Helper.IsStatusCode)
                 {
                     IsBusy = false;

@@ -79,6 +79,18 @@ namespace TorsaNor.Tests
         }
 
         [Fact]
+        public void OfflineFirstTimeSetupIsNotTakenAsDone()
+        {
+            SignIn(Nina, NinaPassword);
+            Phone.Pick("[picker] Select a vehicle", PendingDevice);
+            Phone.Type("[entry] -", "70");
+            Phone.Do("network off");
+            AssertAlert(Continue(), R.InternetConnectionMessage);
+            var screen = Answer();
+            Assert.True(screen.Alert == null && PageOf(screen) == "FirstTimeSetupPage");
+        }
+
+        [Fact]
         public void CancellingFirstTimeSetupOpensTheDashboardWithoutSaving()
         {
             SignIn(Nina, NinaPassword);

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using TorsaNor.Host;
 using Xunit;
 using R = TorsaNor.InnovativeResource.InnovativeResource;
@@ -100,6 +101,37 @@ namespace TorsaNor.Tests
             AssertAlert(Phone.Tap("[button] Activate"), "No device has this activation code.");
             Assert.Equal("ActivateNewDevicePage", PageOf(Answer()));
             Assert.Equal("MasterContainerPage", PageOf(Phone.Tap("ic_cancel.png")));
+        }
+
+        [Fact]
+        public void OfflineNothingIsActivatedOrAdded()
+        {
+            SignInToDashboard();
+            OpenFromSettings("Activate a Device");
+            Phone.Type("[entry] Enter Activation Code", "NEW10051");
+            Phone.Do("network off");
+            AssertAlert(Phone.Tap("[button] Activate"), R.InternetConnectionMessage);
+            var screen = Answer();
+            Assert.True(screen.Alert == null && PageOf(screen) == "ActivateNewDevicePage");
+            Phone.Tap("ic_cancel.png");
+
+            Phone.Tap("[tap] menu");
+            Phone.Tap("[tap] Add a Vehicle");
+            Answer();   // the driver list could not be fetched
+            Phone.Type("[entry] Name", "Family car");
+            AssertAlert(Phone.Tap("[button] Add vehicle"), R.InternetConnectionMessage);
+            screen = Answer();
+            Assert.True(screen.Alert == null && PageOf(screen) == "AddavehiclePage");
+        }
+
+        [Fact]
+        public async Task AFailedAddLeavesTheFormUsable()
+        {
+            SignInToDashboard();
+            OpenFromSettings("Add a Vehicle");
+            Phone.Type("[entry] Name", "Family car");
+            await Server.StopAsync();
+            Assert.False(Phone.Tap("[button] Add vehicle").Shows("(busy)"));
         }
 
         [Fact]
