@@ -710,16 +710,20 @@ namespace TorsaNor.ViewModels
                                 // Configuration is reloaded first so the update page gets the
                                 // vehicle's newest server data. The current vehicle is then found
                                 // again by Id in the new list. If it is gone, FirstOrDefault gives
-                                // null.
+                                // null and no page opens.
                                 ConstantsFiels.GetCongigurationList = await GetUserConfigurationService.GetUserConfiguration().ConfigureAwait(true);
 
                                 ConstantsFiels.Currentvehicle = ConstantsFiels.GetCongigurationList.Vehicles.ToList().Where(s => s.Id == ConstantsFiels.Currentvehicle.Id).FirstOrDefault();
-                                await PopupNavigation.Instance.PushAsync(new VehicleUpdatePage(ConstantsFiels.Currentvehicle), true).ConfigureAwait(true);
+                                if (ConstantsFiels.Currentvehicle != null)
+                                {
+                                    await PopupNavigation.Instance.PushAsync(new VehicleUpdatePage(ConstantsFiels.Currentvehicle), true).ConfigureAwait(true);
+                                }
                                 isClicked = true;
                             }
                             catch (Exception ex)
                             {
                                 HandleException.GlobalError(ex);
+                                isClicked = true;
                             }
                         }
                     });
@@ -1299,9 +1303,9 @@ namespace TorsaNor.ViewModels
                 // the first tap is never treated as a repeat.
                 bool check = myLocalDateTime == mynowDateTime ? true : false;
                 IsBusy = true;
-                // A new timer is made on every tap. The one from an earlier tap is not stopped
-                // here and keeps its Elapsed handler, so that older timer may still call
-                // StopTimer.
+                // A new timer is made on every tap. The one from an earlier tap is released
+                // first, so it can no longer call StopTimer.
+                timer?.Dispose();
                 timer = new System.Timers.Timer()
                 {
                     Interval = check || ConstantsFiels.CurrentdeviceHasBattery ? 5000 : 60000,

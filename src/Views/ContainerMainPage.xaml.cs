@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.GoogleMaps;
@@ -38,8 +39,8 @@ namespace TorsaNor.Views
             // MapSetting_Clicked shows it again.
             PopUp.IsVisible = false;
 
-            // This is async void, so the constructor does not wait for it. Any exception other
-            // than the two caught inside escapes to the synchronization context.
+            // This is async void, so the constructor does not wait for it; it catches its own
+            // exceptions.
             GetMethod();
 
             // Each message flips isFlyoutOpen. The margin is 5 if the flag was true and 20 if it
@@ -58,9 +59,9 @@ namespace TorsaNor.Views
                 isFlyoutOpen = !isFlyoutOpen;
             });
 
-            // This is a static event, so every constructed page adds its own handler. The event
-            // then keeps that page reachable.
-            ViewModels.ContainerMainViewModel.refreshMp += UpdateLocationOnMap;
+            // This is a static event: the newest page, the one shown, takes it over, so an
+            // earlier page is neither kept reachable nor updated.
+            ViewModels.ContainerMainViewModel.refreshMp = UpdateLocationOnMap;
             // This is added alongside the XAML OnMenuTapped recognizer. One tap therefore raises
             // ToggleMenu and also flips the margin state shared with the message handler above.
             Hamburger.GestureRecognizers
@@ -107,7 +108,16 @@ namespace TorsaNor.Views
                     ConstantsFiels.OldReceivedAt = deviceLocation.Device.ReceivedAt;
                     ConstantsFiels.OldReceivedAtPrecise = deviceLocation.Device.ReceivedAtPrecise;
 
-                    var placemarks = await Geocoding.GetPlacemarksAsync(deviceLocation.Device.Latitude, deviceLocation.Device.Longitude);
+                    IEnumerable<Placemark> placemarks = null;
+                    try
+                    {
+                        placemarks = await Geocoding.GetPlacemarksAsync(deviceLocation.Device.Latitude, deviceLocation.Device.Longitude);
+                    }
+                    catch (Exception ex)
+                    {
+                        // No geocoder, or it cannot be reached: the pin goes up without an address.
+                        HandleException.GlobalError(ex);
+                    }
 
                     var placemark = placemarks?.FirstOrDefault();
                     if (placemark != null)
@@ -150,6 +160,11 @@ namespace TorsaNor.Views
             {
                 HandleException.GlobalError(ex);
             }
+            catch (Exception ex)
+            {
+                // The location request failed, for example on a network error.
+                HandleException.GlobalError(ex);
+            }
 
         }
 
@@ -162,11 +177,20 @@ namespace TorsaNor.Views
             try
             {
                 // Cleared before the geocoding await, so the map shows no pin until the lookup
-                // returns or throws.
+                // returns or fails.
                 map.Pins.Clear();
                 var Labeladdress = "";
 
-                var placemarks = await Geocoding.GetPlacemarksAsync(deviceLocation.Latitude, deviceLocation.Longitude);
+                IEnumerable<Placemark> placemarks = null;
+                try
+                {
+                    placemarks = await Geocoding.GetPlacemarksAsync(deviceLocation.Latitude, deviceLocation.Longitude);
+                }
+                catch (Exception ex)
+                {
+                    // No geocoder, or it cannot be reached: the pin goes up without an address.
+                    HandleException.GlobalError(ex);
+                }
 
                 var placemark = placemarks?.FirstOrDefault();
                 if (placemark != null)

@@ -24,8 +24,9 @@ namespace TorsaNor.Views
             scale = MainContent.Scale;
             pagePositionX = MainContent.TranslationX;
             MainContent.SizeChanged += OnMainContentSizeChanged;
-            // This is a static event, so the handler keeps a reference to this page.
-            ContainerMainViewModel.hideFlyoutMenu += ToggleFlyout;
+            // This is a static event: the newest page, the one shown, takes it over, so an
+            // earlier page is neither kept reachable nor toggled.
+            ContainerMainViewModel.hideFlyoutMenu = ToggleFlyout;
         }
 
         private void OnMainContentSizeChanged(object sender, EventArgs e)

@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using TorsaNor.Host;
 using TorsaNor.Utilities;
+using Xamarin.Forms;
 using Xunit;
 using R = TorsaNor.InnovativeResource.InnovativeResource;
 
@@ -125,6 +126,42 @@ namespace TorsaNor.Tests
             Dashboard(Tom, TomPassword, "2021 Honda Civic");
             Server.DeviceReports(21, 33.5, -111.9);
             Assert.EndsWith("| 33.5000°N, 111.9000°W, Northern Hemisphere at 33.5,-111.9 (selected)", Pin(Phone.Tap("[tap] Locate")));
+        }
+
+        [Fact]
+        public void ARepeatedLocateSpinsForItsOwnFiveSeconds()
+        {
+            Dashboard(Tom, TomPassword, "2021 Honda Civic");
+            Phone.Tap("[tap] Locate");
+            Thread.Sleep(3000);
+            Assert.True(Phone.Tap("[tap] Locate").Shows("(busy)"));
+            // Six seconds after the first tap, its timer no longer ends the second one's spinner.
+            Thread.Sleep(3000);
+            Assert.True(Phone.Read().Shows("(busy)"));
+            Thread.Sleep(3000);
+            Assert.False(Phone.Read().Shows("(busy)"));
+        }
+
+        [Fact]
+        public void WithoutNetworkTheMapStillPinsTheFixWithNoAddress()
+        {
+            Dashboard(Tom, TomPassword, "2021 Honda Civic");
+            Phone.Tap("[tap] menu");
+            Phone.Tap("[tap] 2021 Honda Civic");
+            // Back from the vehicle list offline, the dashboard opens anew: its fix has no address.
+            Phone.Do("network off");
+            Assert.EndsWith("|  at 33.42551,-111.94001 (selected)", Pin(Phone.Tap("[tap] ic_cancel.png")));
+
+            // The network drops while a locate is under way, after the app has checked it.
+            Phone.Do("network on");
+            Server.DeviceReports(21, 33.5, -111.9);
+            var locate = (View)Phone.Read().Find("[tap] Locate").Element;
+            Phone.Loop.Invoke(() =>
+            {
+                locate.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(locate);
+                Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
+            });
+            Assert.EndsWith("|  at 33.5,-111.9 (selected)", Pin(Phone.Settle()));
         }
 
         [Fact]
