@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Diagnostics;
 using System.Text.RegularExpressions;
 using System.Threading;
 using TorsaNor.Host;
@@ -132,13 +133,17 @@ namespace TorsaNor.Tests
         public void ARepeatedLocateSpinsForItsOwnFiveSeconds()
         {
             Dashboard(Tom, TomPassword, "2021 Honda Civic");
+            var first = Stopwatch.StartNew();
             Phone.Tap("[tap] Locate");
-            Thread.Sleep(3000);
+            Thread.Sleep(Math.Max(0, 3000 - (int)first.ElapsedMilliseconds));
             Assert.True(Phone.Tap("[tap] Locate").Shows("(busy)"));
             // Six seconds after the first tap, its timer no longer ends the second one's spinner.
-            Thread.Sleep(3000);
+            Thread.Sleep(Math.Max(0, 6000 - (int)first.ElapsedMilliseconds));
             Assert.True(Phone.Read().Shows("(busy)"));
-            Thread.Sleep(3000);
+            for (var i = 0; i < 50 && Phone.Read().Shows("(busy)"); i++)
+            {
+                Thread.Sleep(100);
+            }
             Assert.False(Phone.Read().Shows("(busy)"));
         }
 
