@@ -74,6 +74,10 @@ namespace TorsaNor.Tests
 
         protected static string PageOf(Screen screen) => screen.Page.GetType().Name;
 
+        /// <summary>What the phone keeps in its plain preferences.</summary>
+        protected static string StoredPreferences() =>
+            File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorsaNor", "preferences.json"));
+
         protected static void AssertAlert(Screen screen, string message)
         {
             Assert.NotNull(screen.Alert);

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using TorsaNor.Host;
@@ -138,7 +136,7 @@ namespace TorsaNor.Tests
             Phone.Type("[entry] Confirm Password", "Better#2025x");
             AssertAlert(Phone.Tap("[button] Save Password"), R.AfterUpdatePasswordMessage);
             Answer();
-            Assert.DoesNotContain("Better#2025x", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorsaNor", "preferences.json")));
+            Assert.DoesNotContain("Better#2025x", StoredPreferences());
 
             // The stored sign-in now carries the new password, which the server accepts.
             Assert.Equal("MasterContainerPage", PageOf(Launch()));

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 using R = TorsaNor.InnovativeResource.InnovativeResource;
@@ -132,7 +130,7 @@ namespace TorsaNor.Tests
             AssertAlert(Phone.Tap("[tap] Continue"), R.AfterUpdatePasswordMessage);
             Assert.Equal("GuidePageWelcome", PageOf(Answer()));
             Phone.Tap("cancel_white.png");
-            Assert.DoesNotContain(NewPassword, File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorsaNor", "preferences.json")));
+            Assert.DoesNotContain(NewPassword, StoredPreferences());
 
             // The next start signs in with the stored new password.
             Assert.Equal("MasterContainerPage", PageOf(Launch()));

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Xunit;
 using R = TorsaNor.InnovativeResource.InnovativeResource;
 
@@ -16,7 +14,7 @@ namespace TorsaNor.Tests
             Assert.Equal("GuidePageWelcome", PageOf(SignIn(Olivia, OliviaPassword)));
             Assert.Equal("MasterContainerPage", PageOf(Phone.Tap("cancel_white.png")));
             // The password that signs the next start's calls is not kept in the plain preferences.
-            Assert.DoesNotContain(OliviaPassword, File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TorsaNor", "preferences.json")));
+            Assert.DoesNotContain(OliviaPassword, StoredPreferences());
             Assert.Equal("MasterContainerPage", PageOf(Launch()));
 
             Phone.Tap("[tap] menu");
