@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.GoogleMaps;
@@ -108,16 +109,7 @@ namespace TorsaNor.Views
                     ConstantsFiels.OldReceivedAt = deviceLocation.Device.ReceivedAt;
                     ConstantsFiels.OldReceivedAtPrecise = deviceLocation.Device.ReceivedAtPrecise;
 
-                    IEnumerable<Placemark> placemarks = null;
-                    try
-                    {
-                        placemarks = await Geocoding.GetPlacemarksAsync(deviceLocation.Device.Latitude, deviceLocation.Device.Longitude);
-                    }
-                    catch (Exception ex)
-                    {
-                        // No geocoder, or it cannot be reached: the pin goes up without an address.
-                        HandleException.GlobalError(ex);
-                    }
+                    var placemarks = await GetPlacemarks(deviceLocation.Device.Latitude, deviceLocation.Device.Longitude);
 
                     var placemark = placemarks?.FirstOrDefault();
                     if (placemark != null)
@@ -169,6 +161,23 @@ namespace TorsaNor.Views
         }
 
         /// <summary>
+        /// The places at the position, or null where there is no geocoder or it cannot be reached:
+        /// the pin then goes up without an address.
+        /// </summary>
+        private static async Task<IEnumerable<Placemark>> GetPlacemarks(double latitude, double longitude)
+        {
+            try
+            {
+                return await Geocoding.GetPlacemarksAsync(latitude, longitude);
+            }
+            catch (Exception ex)
+            {
+                HandleException.GlobalError(ex);
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Raised through ContainerMainViewModel.refreshMp with a fresh device position. It
         /// replaces the map's pins with a single one.
         /// </summary>
@@ -181,16 +190,7 @@ namespace TorsaNor.Views
                 map.Pins.Clear();
                 var Labeladdress = "";
 
-                IEnumerable<Placemark> placemarks = null;
-                try
-                {
-                    placemarks = await Geocoding.GetPlacemarksAsync(deviceLocation.Latitude, deviceLocation.Longitude);
-                }
-                catch (Exception ex)
-                {
-                    // No geocoder, or it cannot be reached: the pin goes up without an address.
-                    HandleException.GlobalError(ex);
-                }
+                var placemarks = await GetPlacemarks(deviceLocation.Latitude, deviceLocation.Longitude);
 
                 var placemark = placemarks?.FirstOrDefault();
                 if (placemark != null)
