@@ -97,8 +97,7 @@ namespace TorsaNor.Tests
             // Offline, the alert says so and no earlier answer follows it.
             Answer();
             Phone.Do("network off");
-            AssertAlert(TypeInto("[time]", 1, "1:00"), R.InternetConnectionMessage);
-            Assert.Null(Answer().Alert);
+            AnswerOfflineAlert(TypeInto("[time]", 1, "1:00"));
         }
 
         [Fact]
@@ -144,8 +143,7 @@ namespace TorsaNor.Tests
             // Offline, the alert says so and no earlier answer follows it.
             Answer();
             Phone.Do("network off");
-            AssertAlert(TypeInto("[time]", 1, "1:00"), R.InternetConnectionMessage);
-            Assert.Null(Answer().Alert);
+            AnswerOfflineAlert(TypeInto("[time]", 1, "1:00"));
         }
 
         [Fact]

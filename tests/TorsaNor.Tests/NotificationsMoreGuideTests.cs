@@ -101,10 +101,7 @@ namespace TorsaNor.Tests
 
             // Offline, nothing is sent: no thanks follow the alert, and the message stays for another try.
             Phone.Do("network off");
-            AssertAlert(Phone.Tap("[button] Save"), R.InternetConnectionMessage);
-            var offline = Answer();
-            Assert.Null(offline.Alert);
-            Assert.True(offline.Shows("[editor] Write here: Thanks"));
+            Assert.True(AnswerOfflineAlert(Phone.Tap("[button] Save")).Shows("[editor] Write here: Thanks"));
         }
 
         [Fact]

@@ -85,5 +85,14 @@ namespace TorsaNor.Tests
         }
 
         protected Screen Answer(string button = null) => Phone.Do(button ?? R.CancelButton);
+
+        /// <summary>Asserts that the screen shows the no-internet alert and that no other alert follows it; the screen left is returned.</summary>
+        protected Screen AnswerOfflineAlert(Screen screen)
+        {
+            AssertAlert(screen, R.InternetConnectionMessage);
+            var after = Answer();
+            Assert.Null(after.Alert);
+            return after;
+        }
     }
 }

@@ -85,9 +85,8 @@ namespace TorsaNor.Tests
 
             // Offline: the connection alert, after which the page is no longer busy.
             Phone.Type("[entry] Emergency contact phone", "");
-            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
-            AssertAlert(Phone.Tap("[button] Save"), R.InternetConnectionMessage);
-            Assert.False(Answer().Shows("(busy)"));
+            Phone.Do("network off");
+            Assert.False(AnswerOfflineAlert(Phone.Tap("[button] Save")).Shows("(busy)"));
         }
 
         [Fact]

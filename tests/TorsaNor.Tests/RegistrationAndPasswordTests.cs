@@ -94,12 +94,9 @@ namespace TorsaNor.Tests
             Phone.Tap("[tap] Sign Out");
             Phone.Tap("[tap] Click here");
             Phone.Type("[entry] Email", Olivia);
-            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
-            AssertAlert(Phone.Tap("[button] Continue"), R.InternetConnectionMessage);
-            var offline = Answer();
-            Assert.Null(offline.Alert);
-            Assert.Equal("ForgetPasswordPage", PageOf(offline));
-            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
+            Phone.Do("network off");
+            Assert.Equal("ForgetPasswordPage", PageOf(AnswerOfflineAlert(Phone.Tap("[button] Continue"))));
+            Phone.Do("network on");
 
             Launch();
             Phone.Tap("[tap] Click here");
@@ -164,10 +161,8 @@ namespace TorsaNor.Tests
 
             // Offline: only the connection alert; nothing is changed and the page stays.
             Phone.Type("[entry] Confirm Password", NewPassword);
-            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
-            AssertAlert(Phone.Tap("[tap] Continue"), R.InternetConnectionMessage);
-            var offline = Answer();
-            Assert.Null(offline.Alert);
+            Phone.Do("network off");
+            var offline = AnswerOfflineAlert(Phone.Tap("[tap] Continue"));
             Assert.Equal("ResetPasswordPage", PageOf(offline));
             Assert.False(offline.Shows("(busy)"));
         }

@@ -85,9 +85,7 @@ namespace TorsaNor.Tests
             Phone.Pick("[picker] Select a vehicle", PendingDevice);
             Phone.Type("[entry] -", "70");
             Phone.Do("network off");
-            AssertAlert(Continue(), R.InternetConnectionMessage);
-            var screen = Answer();
-            Assert.True(screen.Alert == null && PageOf(screen) == "FirstTimeSetupPage");
+            Assert.Equal("FirstTimeSetupPage", PageOf(AnswerOfflineAlert(Continue())));
         }
 
         [Fact]

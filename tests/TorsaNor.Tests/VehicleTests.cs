@@ -110,18 +110,14 @@ namespace TorsaNor.Tests
             OpenFromSettings("Activate a Device");
             Phone.Type("[entry] Enter Activation Code", "NEW10051");
             Phone.Do("network off");
-            AssertAlert(Phone.Tap("[button] Activate"), R.InternetConnectionMessage);
-            var screen = Answer();
-            Assert.True(screen.Alert == null && PageOf(screen) == "ActivateNewDevicePage");
+            Assert.Equal("ActivateNewDevicePage", PageOf(AnswerOfflineAlert(Phone.Tap("[button] Activate"))));
             Phone.Tap("ic_cancel.png");
 
             Phone.Tap("[tap] menu");
             Phone.Tap("[tap] Add a Vehicle");
             Answer();   // the driver list could not be fetched
             Phone.Type("[entry] Name", "Family car");
-            AssertAlert(Phone.Tap("[button] Add vehicle"), R.InternetConnectionMessage);
-            screen = Answer();
-            Assert.True(screen.Alert == null && PageOf(screen) == "AddavehiclePage");
+            Assert.Equal("AddavehiclePage", PageOf(AnswerOfflineAlert(Phone.Tap("[button] Add vehicle"))));
         }
 
         [Fact]
