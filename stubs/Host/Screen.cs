@@ -116,7 +116,7 @@ namespace TorsaNor.Host
             {
                 visual.IsPlatformEnabled = true;
             }
-            foreach (var child in ((IElementController)element).LogicalChildren)
+            foreach (var child in element.LogicalChildren)
             {
                 TakeOn(child);
             }
@@ -153,7 +153,7 @@ namespace TorsaNor.Host
                     }
                     return;
                 case Button button:
-                    Line(depth, "[button] " + (button.Text ?? Source(button.ImageSource)), button).Tap = ((IButtonController)button).SendClicked;
+                    Line(depth, "[button] " + (button.Text ?? Source(button.ImageSource)), button).Tap = button.SendClicked;
                     return;
                 case ImageButton imageButton:
                     Line(depth, "[button] " + Source(imageButton.Source), imageButton).Tap = imageButton.SendClicked;
@@ -219,7 +219,7 @@ namespace TorsaNor.Host
                     Add(swipe.Content, depth, inTap);
                     return;
             }
-            var children = ((IElementController)element).LogicalChildren.ToList();
+            var children = element.LogicalChildren.ToList();
             for (var i = 0; i < children.Count; i++)
             {
                 if (!(element is Grid) || !children.Skip(i + 1).Any(above => Covers(above, children[i])))
@@ -317,7 +317,7 @@ namespace TorsaNor.Host
                         words.Add(Source(image.Source));
                         return;
                 }
-                foreach (var child in ((IElementController)e).LogicalChildren)
+                foreach (var child in e.LogicalChildren)
                 {
                     Collect(child);
                 }

@@ -32,7 +32,7 @@ namespace Rg.Plugins.Popup.Services
                 page.Parent = Application.Current?.MainPage;
                 stack.Add(page);
                 // Shown above the page below it, which stays shown too.
-                ((IPageController)page).SendAppearing();
+                page.SendAppearing();
                 return Task.CompletedTask;
             }
 
@@ -44,7 +44,7 @@ namespace Rg.Plugins.Popup.Services
                 {
                     var page = stack[stack.Count - 1];
                     stack.RemoveAt(stack.Count - 1);
-                    ((IPageController)page).SendDisappearing();
+                    page.SendDisappearing();
                 }
                 return Task.CompletedTask;
             }

@@ -60,8 +60,8 @@ namespace Xamarin.Essentials
             {
                 return;
             }
-            var mode = typeof(File).Assembly.GetType("System.IO.UnixFileMode", true);
-            typeof(File).GetMethod("SetUnixFileMode", new[] { typeof(string), mode }).Invoke(null, new[] { path, Enum.ToObject(mode, Convert.ToInt32("600", 8)) });
+            var fileModeType = typeof(File).Assembly.GetType("System.IO.UnixFileMode", true);
+            typeof(File).GetMethod("SetUnixFileMode", new[] { typeof(string), fileModeType }).Invoke(null, new[] { path, Enum.ToObject(fileModeType, Convert.ToInt32("600", 8)) });
         }
     }
 }
