@@ -26,21 +26,21 @@ namespace TorsaNor.Services
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
                 string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
-                string updatedValue;
+                string credentials;
                 // The built-in credentials are used only when both stored values are still the
                 // default; if just one was saved, the stored pair is sent, including the default
                 // for the missing half.
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
-                    updatedValue = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
+                    credentials = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
                 }
                 else
                 {
-                    updatedValue = userId + ":" + password;
+                    credentials = userId + ":" + password;
                 }
                 // Encoding.Default follows the platform, so non-ASCII characters in a user id or
                 // password may encode differently from one device to another.
-                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(updatedValue));
+                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(credentials));
                 using HttpClient clientobj = new HttpClient();
 
                 clientobj.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(InnovativeResource.InnovativeResource.BasicAuthentication, enocodedValue);
@@ -86,17 +86,17 @@ namespace TorsaNor.Services
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
                 string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
-                string updatedValue;
+                string credentials;
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
-                    updatedValue = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
+                    credentials = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
                 }
                 else
                 {
-                    updatedValue = userId + ":" + password;
+                    credentials = userId + ":" + password;
                 }
 
-                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(updatedValue));
+                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(credentials));
                 using HttpClient clientobj = new HttpClient();
 
                 clientobj.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(InnovativeResource.InnovativeResource.BasicAuthentication, enocodedValue);
@@ -133,17 +133,17 @@ namespace TorsaNor.Services
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
                 string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
-                string updatedValue;
+                string credentials;
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
-                    updatedValue = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
+                    credentials = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
                 }
                 else
                 {
-                    updatedValue = userId + ":" + password;
+                    credentials = userId + ":" + password;
                 }
 
-                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(updatedValue));
+                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(credentials));
                 using HttpClient clientobj = new HttpClient();
                 clientobj.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(InnovativeResource.InnovativeResource.BasicAuthentication, enocodedValue);
                 var response = await clientobj.PutAsync(url, requestobj).ConfigureAwait(true);
@@ -183,17 +183,17 @@ namespace TorsaNor.Services
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
                 string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
-                string updatedValue;
+                string credentials;
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
-                    updatedValue = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
+                    credentials = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
                 }
                 else
                 {
-                    updatedValue = userId + ":" + password;
+                    credentials = userId + ":" + password;
                 }
 
-                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(updatedValue));
+                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(credentials));
                 using HttpClient clientobj = new HttpClient();
                 clientobj.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(InnovativeResource.InnovativeResource.BasicAuthentication, enocodedValue);
                 // A null content sends the PUT with an empty body.
@@ -230,18 +230,18 @@ namespace TorsaNor.Services
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
                 string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
-                string updatedValue;
+                string credentials;
 
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
-                    updatedValue = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
+                    credentials = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
                 }
                 else
                 {
-                    updatedValue = userId + ":" + password;
+                    credentials = userId + ":" + password;
                 }
 
-                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(updatedValue));
+                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(credentials));
                 using HttpClient clientobj = new HttpClient();
                 clientobj.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(InnovativeResource.InnovativeResource.BasicAuthentication, enocodedValue);
                 var response = await clientobj.DeleteAsync(url).ConfigureAwait(true);
@@ -282,17 +282,17 @@ namespace TorsaNor.Services
             {
                 string userId = Preferences.Get(InnovativeResource.InnovativeResource.NewBasicAuthUserId, InnovativeResource.InnovativeResource.DefaultValue);
                 string password = await SecureStorage.GetAsync(InnovativeResource.InnovativeResource.NewBasicAuthPassword).ConfigureAwait(true) ?? InnovativeResource.InnovativeResource.DefaultValue;
-                string updatedValue;
+                string credentials;
                 if (userId == InnovativeResource.InnovativeResource.DefaultValue && password == InnovativeResource.InnovativeResource.DefaultValue)
                 {
-                    updatedValue = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
+                    credentials = InnovativeResource.InnovativeResource.BasicAuthUserId + ":" + InnovativeResource.InnovativeResource.BasicAuthPassword;
                 }
                 else
                 {
-                    updatedValue = userId + ":" + password;
+                    credentials = userId + ":" + password;
                 }
 
-                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(updatedValue));
+                string enocodedValue = Convert.ToBase64String(Encoding.Default.GetBytes(credentials));
                 using HttpClient clientobj = new HttpClient();
 
                 clientobj.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(InnovativeResource.InnovativeResource.BasicAuthentication, enocodedValue);

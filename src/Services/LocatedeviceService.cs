@@ -24,7 +24,7 @@ namespace TorsaNor.Services
                 // ConstantsFiels.newDeviceId must be set before this call, because the URL is
                 // built from it.
                 var url = InnovativeResource.URI + InnovativeResource.locateDeviceUrl1 + ConstantsFiels.newDeviceId + InnovativeResource.locateDeviceUrl2;
-                var getPutLocateDeviceResponse = await CommonAPIService.PutServiceRequest(new Uri(url)).ConfigureAwait(true);
+                await CommonAPIService.PutServiceRequest(new Uri(url)).ConfigureAwait(true);
                 return objresult;
             }
             catch (NullReferenceException ex)

@@ -27,7 +27,7 @@ namespace TorsaNor.Services
                 // The stored parameter sits between two fixed URL parts, emailVerificationUrl1 and
                 // emailVerificationUrl2.
                 var emailVerificationUrl = new Uri(InnovativeResource.URI + InnovativeResource.emailVerificationUrl1 + apiParameterValue + InnovativeResource.emailVerificationUrl2);
-                var getEmailVerification = await CommonAPIService.PutServiceRequest(emailVerificationUrl).ConfigureAwait(true);
+                await CommonAPIService.PutServiceRequest(emailVerificationUrl).ConfigureAwait(true);
                 return objresult;
 
             }

@@ -27,7 +27,7 @@ namespace TorsaNor.Services
                 // The stored parameter sits between phoneVerificationUrl1 and
                 // phoneVerificationUrl2 in the path.
                 var phoneverificationUrl = new Uri(InnovativeResource.URI + InnovativeResource.phoneVerificationUrl1 + apiParameterValue + InnovativeResource.phoneVerificationUrl2);
-                var getPhoneVerification = await CommonAPIService.PutServiceRequest(phoneverificationUrl).ConfigureAwait(true);
+                await CommonAPIService.PutServiceRequest(phoneverificationUrl).ConfigureAwait(true);
                 return objresult;
 
             }

@@ -25,10 +25,10 @@ namespace TorsaNor.Services
                 // This is a POST with no id in the URL, so the multipart body alone identifies the
                 // account.
                 var Url = InnovativeResource.URI + InnovativeResource.resetPasswordUrl;
-                var getEnrollResetPassword = await CommonAPIService.PostServiceRequest(postData, new Uri(Url)).ConfigureAwait(true);
+                var response = await CommonAPIService.PostServiceRequest(postData, new Uri(Url)).ConfigureAwait(true);
                 // The cast requires PostServiceRequest to return a string at runtime; any other
                 // type throws InvalidCastException, which is not caught here.
-                objresult = (string)getEnrollResetPassword;
+                objresult = (string)response;
                 return objresult;
 
             }

@@ -23,8 +23,7 @@ namespace TorsaNor.Services
             {
                 // The SOS command targets ConstantsFiels.newVehicleId, so that value must be set
                 // before this call.
-                var newvehicleid = ConstantsFiels.newVehicleId;
-                var Url = InnovativeResource.URI + InnovativeResource.sosUrl1 + newvehicleid + InnovativeResource.sosUrl2;
+                var Url = InnovativeResource.URI + InnovativeResource.sosUrl1 + ConstantsFiels.newVehicleId + InnovativeResource.sosUrl2;
                 var getPutSosResponse = await CommonAPIService.PutServiceRequest(new Uri(Url)).ConfigureAwait(true);
                 // The raw response is returned without checking Helper.IsStatusCode.
                 objresult = getPutSosResponse;

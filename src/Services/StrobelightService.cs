@@ -24,7 +24,7 @@ namespace TorsaNor.Services
                 // If ConstantsFiels.Currentvehicle is null, this throws NullReferenceException,
                 // which the first catch below handles.
                 var Url = InnovativeResource.URI + InnovativeResource.strobeLightUrl1 + ConstantsFiels.Currentvehicle.DeviceId + InnovativeResource.strobeLightUrl2;
-                var putStrobelight = await CommonAPIService.PutServiceRequest(new Uri(Url)).ConfigureAwait(true);
+                await CommonAPIService.PutServiceRequest(new Uri(Url)).ConfigureAwait(true);
                 return objresult;
             }
             catch (NullReferenceException ex)

@@ -22,12 +22,11 @@ namespace TorsaNor.Services
             string objresult = string.Empty;
             try
             {
-                var PutUrl = new Uri(InnovativeResource.URI + InnovativeResource.UpdateNotificationUrlKey);
+                var url = new Uri(InnovativeResource.URI + InnovativeResource.UpdateNotificationUrlKey);
 
-                // A POST request is sent even though the variable name suggests a PUT.
-                var AccountUpdateResult = await CommonAPIService.PostServiceRequest(postData, PutUrl).ConfigureAwait(true);
+                var response = await CommonAPIService.PostServiceRequest(postData, url).ConfigureAwait(true);
                 // The cast requires the POST result to be a string at runtime.
-                objresult = (string)AccountUpdateResult;
+                objresult = (string)response;
                 return objresult;
             }
             catch (Exception ex)
