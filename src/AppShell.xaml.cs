@@ -32,12 +32,9 @@ namespace TorsaNor
         /// <summary>
         /// Each read builds a new Command, because the expression body runs on every access.
         /// </summary>
-        public static ICommand RandomPageCommand => new Command(async () => await NavigateToRandomPageAsync().ConfigureAwait(true));
+        public static ICommand CommandToLogin => new Command(async () => await NavigateToLoginPageAsync().ConfigureAwait(true));
 
-        /// <summary>
-        /// Despite the method name, this opens the profile page.
-        /// </summary>
-        public static ICommand CommandToviewProfile => new Command(async () => await NavigateToLoginPageAsync().ConfigureAwait(true));
+        public static ICommand CommandToviewProfile => new Command(async () => await NavigateToProfilePageAsync().ConfigureAwait(true));
         private static void RegisterRoutes()
         {
 #pragma warning disable CA1307 // Specify StringComparison for clarity
@@ -48,7 +45,7 @@ namespace TorsaNor
         }
 
 
-        private static async Task NavigateToRandomPageAsync()
+        private static async Task NavigateToLoginPageAsync()
         {
             // Replacing MainPage discards this shell and its navigation stack, so the app restarts
             // at the login screen.
@@ -58,7 +55,7 @@ namespace TorsaNor
         }
 
 
-        public static async Task NavigateToLoginPageAsync()
+        public static async Task NavigateToProfilePageAsync()
         {
             Shell.Current.FlyoutIsPresented = false;
             await Shell.Current.GoToAsync("ProfilePage").ConfigureAwait(true);

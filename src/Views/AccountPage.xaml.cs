@@ -31,7 +31,7 @@ namespace TorsaNor.Views
             var listView = sender as ListView;
             if (listView != null)
             {
-                ((ListView)sender).SelectedItem = null;
+                listView.SelectedItem = null;
             }
             return;
         }

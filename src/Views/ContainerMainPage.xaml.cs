@@ -42,7 +42,7 @@ namespace TorsaNor.Views
 
             // This is async void, so the constructor does not wait for it; it catches its own
             // exceptions.
-            GetMethod();
+            ShowDeviceLocation();
 
             // Each message flips isFlyoutOpen. The margin is 5 if the flag was true and 20 if it
             // was false, and the flag is flipped only after the margin is set.
@@ -88,15 +88,14 @@ namespace TorsaNor.Views
         /// Loads the last device position once and drops a pin on it. Unlike UpdateLocationOnMap,
         /// it does not clear existing pins first.
         /// </summary>
-        public async void GetMethod()
+        public async void ShowDeviceLocation()
         {
             try
             {
                 var Labeladdress = "";
                 // ConfigureAwait(true) resumes on the captured UI context, which is needed because
                 // the map and pins are touched after the await.
-                var x = GetLocationService.GetLocation().ConfigureAwait(true);
-                DeviceLocationResponseModel deviceLocation = await x;
+                DeviceLocationResponseModel deviceLocation = await GetLocationService.GetLocation().ConfigureAwait(true);
 
                 // A null deviceLocation throws NullReferenceException here, which the catch below
                 // reports. A null Device just leaves the map at its initial camera.
@@ -114,10 +113,6 @@ namespace TorsaNor.Views
                     var placemark = placemarks?.FirstOrDefault();
                     if (placemark != null)
                     {
-                        var adminArea = placemark.AdminArea;
-                        var subAdmin = placemark.SubAdminArea;
-                        var subLocality = placemark.SubLocality;
-
                         // Null parts concatenate as empty text. With no thoroughfare the address
                         // reads ", Springfield, IL". With no placemark at all it stays "".
                         Labeladdress = placemark.Thoroughfare + ", " + placemark.Locality + ", " + placemark.AdminArea;
@@ -195,10 +190,6 @@ namespace TorsaNor.Views
                 var placemark = placemarks?.FirstOrDefault();
                 if (placemark != null)
                 {
-                    var adminArea = placemark.AdminArea;
-                    var subAdmin = placemark.SubAdminArea;
-                    var subLocality = placemark.SubLocality;
-
                     Labeladdress = placemark.Thoroughfare + ", " + placemark.Locality + ", " + placemark.AdminArea;
                 }
                 Pin pin = new Pin

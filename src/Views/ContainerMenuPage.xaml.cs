@@ -21,7 +21,7 @@ namespace TorsaNor.Views
             // Grid and Label; sharing instances across rows would not work.
             VehicleListView.ItemTemplate = new DataTemplate(() =>
             {
-                var cell1 = new ViewCell();
+                var cell = new ViewCell();
                 // The negative left margin pulls the row 50 units left, so the 60-wide first
                 // column leaves only about 10 units of indent before the name.
                 var grid = new Grid
@@ -51,8 +51,8 @@ namespace TorsaNor.Views
                 textLabel.SetValue(Label.FontSizeProperty, Xamarin.Forms.Device.GetNamedSize(NamedSize.Medium, typeof(Label)));
 
                 grid.Children.Add(textLabel);
-                cell1.View = grid;
-                return cell1;
+                cell.View = grid;
+                return cell;
             });
             // vm is created by the XAML, so this assignment must come after InitializeComponent.
             vm.Navigation = Navigation;

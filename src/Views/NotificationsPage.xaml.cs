@@ -26,7 +26,7 @@ namespace TorsaNor.Views
             // Clears the selection so a tapped row doesn't stay highlighted.
             if (listView != null)
             {
-                ((ListView)sender).SelectedItem = null;
+                listView.SelectedItem = null;
             }
         }
     }

@@ -28,11 +28,11 @@ namespace TorsaNor.Views
             if (e.Item == null)
                 return;
 
-            var item = sender as Xamarin.Forms.ListView;
+            var listView = sender as Xamarin.Forms.ListView;
             // Clearing SelectedItem removes the row highlight so the same vehicle can be tapped
             // again.
-            if (item != null)
-                item.SelectedItem = null;
+            if (listView != null)
+                listView.SelectedItem = null;
         }
     }
 }

@@ -177,29 +177,29 @@ namespace TorsaNor.Views
                 map.Polylines.Add(polyline);
 
 
-                Stream StartPinicon;
-                Stream EndPinIcon;
-                Stream streamStartPinicon;
+                Stream vehicleIcon;
+                Stream endPinIcon;
+                Stream startPinIcon;
 
                 var assembly = GetType().GetTypeInfo().Assembly;
 
 
-                StartPinicon = assembly.GetManifestResourceStream("TorsaNor.ic_taxi.png");
+                vehicleIcon = assembly.GetManifestResourceStream("TorsaNor.ic_taxi.png");
 
                 // Added first on purpose: Update treats the first pin as the vehicle and moves it.
-                Pin StartPin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.First().Latitude, polyline.Positions.First().Longitude), Label = "First", Address = "First", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(StartPinicon) };
-                map.Pins.Add(StartPin);
+                Pin vehiclePin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.First().Latitude, polyline.Positions.First().Longitude), Label = "First", Address = "First", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(vehicleIcon) };
+                map.Pins.Add(vehiclePin);
 
-                EndPinIcon = assembly.GetManifestResourceStream("TorsaNor.ic_pinend.png");
-                Pin LastPin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.Last().Latitude, polyline.Positions.Last().Longitude), Label = "Last", Address = "Last", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(EndPinIcon) };
+                endPinIcon = assembly.GetManifestResourceStream("TorsaNor.ic_pinend.png");
+                Pin endPin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.Last().Latitude, polyline.Positions.Last().Longitude), Label = "Last", Address = "Last", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(endPinIcon) };
 
-                map.Pins.Add(LastPin);
+                map.Pins.Add(endPin);
 
-                streamStartPinicon = assembly.GetManifestResourceStream("TorsaNor.ic_pinstart.png");
+                startPinIcon = assembly.GetManifestResourceStream("TorsaNor.ic_pinstart.png");
                 // A second pin at the start point stays fixed as the start marker while the
                 // vehicle pin moves away.
-                Pin StartPinForPlayBack = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.First().Latitude, polyline.Positions.First().Longitude), Label = "First", Address = "First", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(streamStartPinicon) };
-                map.Pins.Add(StartPinForPlayBack);
+                Pin startPin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.First().Latitude, polyline.Positions.First().Longitude), Label = "First", Address = "First", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(startPinIcon) };
+                map.Pins.Add(startPin);
             }
             catch (Exception ex) when (ex is NullReferenceException || ex is InvalidOperationException)
             {
@@ -235,25 +235,25 @@ namespace TorsaNor.Views
                 map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(polyline.Positions[0].Latitude, polyline.Positions[0].Longitude), Distance.FromMiles(0.5)));
 
                 {
-                    Stream StartPinicon;
-                    Stream EndPinIcon;
-                    Stream streamStartPinicon;
+                    Stream vehicleIcon;
+                    Stream endPinIcon;
+                    Stream startPinIcon;
 
                     var assembly = GetType().GetTypeInfo().Assembly;
 
-                    StartPinicon = assembly.GetManifestResourceStream("TorsaNor.ic_taxi.png");
+                    vehicleIcon = assembly.GetManifestResourceStream("TorsaNor.ic_taxi.png");
 
-                    Pin StartPin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.First().Latitude, polyline.Positions.First().Longitude), Label = "First", Address = "First", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(StartPinicon) };
-                    map.Pins.Add(StartPin);
+                    Pin vehiclePin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.First().Latitude, polyline.Positions.First().Longitude), Label = "First", Address = "First", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(vehicleIcon) };
+                    map.Pins.Add(vehiclePin);
 
-                    EndPinIcon = assembly.GetManifestResourceStream("TorsaNor.ic_pinend.png");
-                    Pin LastPin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.Last().Latitude, polyline.Positions.Last().Longitude), Label = "Last", Address = "Last", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(EndPinIcon) };
+                    endPinIcon = assembly.GetManifestResourceStream("TorsaNor.ic_pinend.png");
+                    Pin endPin = new Pin { Type = PinType.Place, Position = new Position(polyline.Positions.Last().Latitude, polyline.Positions.Last().Longitude), Label = "Last", Address = "Last", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(endPinIcon) };
 
-                    map.Pins.Add(LastPin);
+                    map.Pins.Add(endPin);
 
-                    streamStartPinicon = assembly.GetManifestResourceStream("TorsaNor.ic_pinstart.png");
-                    Pin StartPinForPlayBack = new Pin { Type = PinType.Generic, Position = new Position(polyline.Positions.First().Latitude, polyline.Positions.First().Longitude), Label = "First", Address = "First", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(streamStartPinicon) };
-                    map.Pins.Add(StartPinForPlayBack);
+                    startPinIcon = assembly.GetManifestResourceStream("TorsaNor.ic_pinstart.png");
+                    Pin startPin = new Pin { Type = PinType.Generic, Position = new Position(polyline.Positions.First().Latitude, polyline.Positions.First().Longitude), Label = "First", Address = "First", Tag = string.Empty, Icon = BitmapDescriptorFactory.FromStream(startPinIcon) };
+                    map.Pins.Add(startPin);
                 }
             }
             catch (Exception ex) when (ex is NullReferenceException || ex is InvalidOperationException)
