@@ -1369,131 +1369,131 @@ namespace TorsaNor.ViewModels
                 }
                 IsBusy = true;
                 // The using block disposes the form and every StringContent that was added to it.
-                // Parts that were built but never added, such as an unused dw1 or the empty
-                // placeholders, are not disposed by it.
+                // Parts that were built but never added, such as an unused
+                // phoneVerificationCodeContent or the empty placeholders, are not disposed by it.
                 using (var postData = new MultipartFormDataContent())
                 {
                     // A TimeSpan is formatted with the invariant culture, so 8:30 AM is sent as
                     // "08:30:00". A null time is sent as an empty string.
-                    var dS = new StringContent(Convert.ToString(NotificationStarTime,
+                    var notificationsStartAt = new StringContent(Convert.ToString(NotificationStarTime,
                                                CultureInfo.InvariantCulture));
-                    var dK = new StringContent(Convert.ToString(NotificationEndTime,
+                    var notificationsEndAt = new StringContent(Convert.ToString(NotificationEndTime,
                                                CultureInfo.InvariantCulture));
                     // This is built on every submit, but it is only added to the form when the
                     // code is positive.
-                    var dw1 = new StringContent(Convert.ToString(MobilePhoneVerificationCode,
+                    var phoneVerificationCodeContent = new StringContent(Convert.ToString(MobilePhoneVerificationCode,
                                               CultureInfo.InvariantCulture));
                     // Convert.ToString on a bool gives "True" or "False" with a capital first
                     // letter. That is the form the server receives for each alert flag.
-                    StringContent sdemail_vehicle_movement_started =
+                    StringContent movementStartedByEmail =
                      new StringContent(Convert.ToString(IsEmailVehicleMovementStarted));
-                    StringContent sdsms_vehicle_movement_started =
+                    StringContent movementStartedBySms =
                         new StringContent(Convert.ToString(IsSmsVehicleMovementStarted));
-                    StringContent sdpush_vehicle_movement_started =
+                    StringContent movementStartedByPush =
                         new StringContent(Convert.ToString(IsPushVehicleMovementStarted));
-                    StringContent sdemail_vehicle_movement_ended =
+                    StringContent movementEndedByEmail =
                         new StringContent(Convert.ToString(IsEmailVehicleMovementStopped));
-                    StringContent sdsms_vehicle_movement_ended =
+                    StringContent movementEndedBySms =
                         new StringContent(Convert.ToString(IsSmsVehicleMovementStopped));
-                    StringContent sdpush_vehicle_movement_ended =
+                    StringContent movementEndedByPush =
                         new StringContent(Convert.ToString(IsPushVehicleMovementStopped));
-                    StringContent sdemail_vehicle_battery_low =
+                    StringContent batteryLowByEmail =
                         new StringContent(Convert.ToString(IsEmailVehicleBatteryLow));
-                    StringContent sdsms_vehicle_battery_low =
+                    StringContent batteryLowBySms =
                         new StringContent(Convert.ToString(IsSmsVehicleBatteryLow));
-                    StringContent sdpush_vehicle_battery_low =
+                    StringContent batteryLowByPush =
                         new StringContent(Convert.ToString(IsPushVehicleBatteryLow));
-                    StringContent sdemail_vehicle_geofence_entered =
+                    StringContent geofenceEnteredByEmail =
                         new StringContent(Convert.ToString(IsEmailVehicleGeofenceEntered));
-                    StringContent sdsms_vehicle_geofence_entered =
+                    StringContent geofenceEnteredBySms =
                         new StringContent(Convert.ToString(IsSmsVehicleGeofenceEntered));
-                    StringContent sdpush_vehicle_geofence_entered =
+                    StringContent geofenceEnteredByPush =
                         new StringContent(Convert.ToString(IsPushVehicleGeofenceEntered));
-                    StringContent sdemail_vehicle_geofence_exited_permanent =
+                    StringContent geofenceExitedPermanentByEmail =
                         new StringContent(Convert.ToString(IsEmailVehicleGeofenceExitedPermanent));
                     // The SMS flag for a permanent geofence exit comes from the property spelled
                     // IsSmslVehicleGeofenceExitedPermanent. Keep this name in step with the view
                     // binding.
-                    StringContent sdsms_vehicle_geofence_exited_permanent =
+                    StringContent geofenceExitedPermanentBySms =
                         new StringContent(Convert.ToString(IsSmslVehicleGeofenceExitedPermanent));
-                    StringContent sdpush_vehicle_geofence_exited_permanent =
+                    StringContent geofenceExitedPermanentByPush =
                         new StringContent(Convert.ToString(IsPushVehicleGeofenceExitedPermanent));
-                    StringContent sdemail_vehicle_geofence_exited_temporary =
+                    StringContent geofenceExitedTempByEmail =
                         new StringContent(Convert.ToString(IsEmailVehicleGeofenceExitedTemporary));
-                    StringContent sdsms_vehicle_geofence_exited_temporary =
+                    StringContent geofenceExitedTempBySms =
                         new StringContent(Convert.ToString(IsSmsVehicleGeofenceExitedTemporary));
-                    StringContent sdpush_vehicle_geofence_exited_temporary =
+                    StringContent geofenceExitedTempByPush =
                         new StringContent(Convert.ToString(IsPushVehicleGeofenceExitedTemporary));
-                    StringContent sdemail_vehicle_glassbreak =
+                    StringContent glassbreakByEmail =
                         new StringContent(Convert.ToString(IsEmailVehicleGlassbreak));
-                    StringContent sdsms_vehicle_glassbreak =
+                    StringContent glassbreakBySms =
                         new StringContent(Convert.ToString(IsSmsVehicleGlassbreak));
-                    StringContent sdpush_vehicle_glassbreak =
+                    StringContent glassbreakByPush =
                         new StringContent(Convert.ToString(IsPushVehicleGlassbreak));
-                    StringContent sdemail_vehicle_speeding =
+                    StringContent speedingByEmail =
                         new StringContent(Convert.ToString(IsEmailVehicleSpeeding));
-                    StringContent sdsms_vehicle_speeding =
+                    StringContent speedingBySms =
                         new StringContent(Convert.ToString(IsSmsVehicleSpeeding));
-                    StringContent sdpush_vehicle_speeding =
+                    StringContent speedingByPush =
                         new StringContent(Convert.ToString(IsPushVehicleSpeeding));
                     // This placeholder is only replaced and added when a vehicle is selected.
                     // Otherwise no pending-device field goes into the form.
-                    StringContent sdpending_devices_id =
+                    StringContent pendingDeviceId =
                         new StringContent(string.Empty);
-                    // Convert.ToString on a null int? gives an empty string, so dw is never null.
-                    // The null check below always passes, and the speed-limit field is always
-                    // sent, possibly empty. For example, a SpeedLimit of 80 is sent as "80".
-                    var dw = new StringContent(Convert.ToString(SpeedLimit,
+                    // Convert.ToString on a null int? gives an empty string, so speedLimitContent is
+                    // never null. The null check below always passes, and the speed-limit field is
+                    // always sent, possibly empty. For example, a SpeedLimit of 80 is sent as "80".
+                    var speedLimitContent = new StringContent(Convert.ToString(SpeedLimit,
                                                CultureInfo.InvariantCulture));
-                    StringContent sdemail_verification_code = new StringContent(string.Empty);
+                    StringContent emailVerificationCodeContent = new StringContent(string.Empty);
                     // If the user id was never stored in preferences, the fallback resource value
                     // is sent as the user id.
-                    StringContent sduser_id = new StringContent(Preferences.Get(
+                    StringContent userId = new StringContent(Preferences.Get(
                                               InnovativeResource.InnovativeResource.APIParameter,
                                               InnovativeResource.InnovativeResource.ZeroValue));
 
-                    postData.Add(dS, InnovativeResource.InnovativeResource
+                    postData.Add(notificationsStartAt, InnovativeResource.InnovativeResource
                                      .FTSNotificationsStartAtKey);
-                    postData.Add(dK, InnovativeResource.InnovativeResource
+                    postData.Add(notificationsEndAt, InnovativeResource.InnovativeResource
                                      .FTSNotificationsEndAtKey);
-                    if (dw != null)
+                    if (speedLimitContent != null)
                     {
-                        postData.Add(dw, InnovativeResource.InnovativeResource
+                        postData.Add(speedLimitContent, InnovativeResource.InnovativeResource
                                          .FTSSpeedLimitKey);
                     }
                     if (SelectedVehicle != null)
                     {
-                        sdpending_devices_id = new StringContent(Convert.ToString
+                        pendingDeviceId = new StringContent(Convert.ToString
                                                                  (SelectedVehicle.DeviceId,
                                                                                 CultureInfo.
                                                                                 InvariantCulture));
-                        postData.Add(sdpending_devices_id, InnovativeResource.InnovativeResource.
+                        postData.Add(pendingDeviceId, InnovativeResource.InnovativeResource.
                                                           FTSPendingDevicesIdKey);
                     }
-                    postData.Add(sdemail_vehicle_movement_started,
+                    postData.Add(movementStartedByEmail,
                                  InnovativeResource.InnovativeResource.
                                  FTSDeviceOrVehicleMovementStartedByEmailKey);
-                    postData.Add(sdpush_vehicle_movement_started,
+                    postData.Add(movementStartedByPush,
                                  InnovativeResource.InnovativeResource.
                                  FTSDeviceOrVehicleMovementStartedByPushKey);
-                    postData.Add(sdsms_vehicle_movement_started,
+                    postData.Add(movementStartedBySms,
                                  InnovativeResource.InnovativeResource.
                                  FTSDeviceOrVehicleMovementStartedBySmsKey);
-                    postData.Add(sdemail_vehicle_movement_ended,
+                    postData.Add(movementEndedByEmail,
                                  InnovativeResource.InnovativeResource.
                                  FTSDeviceOrVehicleMovementEndedByEmailKey);
-                    postData.Add(sdpush_vehicle_movement_ended,
+                    postData.Add(movementEndedByPush,
                                  InnovativeResource.InnovativeResource.
                                  FTSDeviceOrVehicleMovementEndedByPushKey);
-                    postData.Add(sdsms_vehicle_movement_ended,
+                    postData.Add(movementEndedBySms,
                                  InnovativeResource.InnovativeResource.
                                  FTSDeviceOrVehicleMovementEndedBySmsKey);
                     // An empty string still passes this check and is sent as the email
                     // verification code. Only null leaves the field out.
                     if (EmailVerificationCode != null)
                     {
-                        sdemail_verification_code = new StringContent(EmailVerificationCode);
-                        postData.Add(sdemail_verification_code,
+                        emailVerificationCodeContent = new StringContent(EmailVerificationCode);
+                        postData.Add(emailVerificationCodeContent,
                             InnovativeResource.InnovativeResource.FTSEmailVerificationCodeKey);
                     }
                     // Comparing a null int? with 0 is false, so a missing or non-positive phone
@@ -1501,66 +1501,66 @@ namespace TorsaNor.ViewModels
                     if (MobilePhoneVerificationCode > 0)
                     {
 
-                        postData.Add(dw1, InnovativeResource.InnovativeResource.
+                        postData.Add(phoneVerificationCodeContent, InnovativeResource.InnovativeResource.
                                                FTSPhoneVerificationCodeKey);
                     }
-                    postData.Add(sduser_id,
+                    postData.Add(userId,
                         InnovativeResource.InnovativeResource.FTSUserIdKey);
-                    postData.Add(sdemail_vehicle_battery_low,
+                    postData.Add(batteryLowByEmail,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleBatteryLowByEmailKey);
-                    postData.Add(sdpush_vehicle_battery_low,
+                    postData.Add(batteryLowByPush,
                                 InnovativeResource.InnovativeResource.
                                 FTSUserVehicleBatteryLowByPushKey);
-                    postData.Add(sdsms_vehicle_battery_low,
+                    postData.Add(batteryLowBySms,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleBatteryLowBySmsKey);
                     // The geofence-entered flags are sent under keys whose names contain
                     // "Permanent", even though the properties do not.
-                    postData.Add(sdemail_vehicle_geofence_entered,
+                    postData.Add(geofenceEnteredByEmail,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceEnteredPermanentByEmailKey);
-                    postData.Add(sdpush_vehicle_geofence_entered,
+                    postData.Add(geofenceEnteredByPush,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceEnteredPermanentByPushKey);
-                    postData.Add(sdsms_vehicle_geofence_entered,
+                    postData.Add(geofenceEnteredBySms,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceEnteredPermanentBySmsKey);
 
-                    postData.Add(sdemail_vehicle_geofence_exited_permanent,
+                    postData.Add(geofenceExitedPermanentByEmail,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceExitedPermanentByEmailKey);
-                    postData.Add(sdpush_vehicle_geofence_exited_permanent,
+                    postData.Add(geofenceExitedPermanentByPush,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceExitedPermanentByPushKey);
-                    postData.Add(sdsms_vehicle_geofence_exited_permanent,
+                    postData.Add(geofenceExitedPermanentBySms,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceExitedPermanentBySmsKey);
-                    postData.Add(sdemail_vehicle_geofence_exited_temporary,
+                    postData.Add(geofenceExitedTempByEmail,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceExitedTempByEmailKey);
-                    postData.Add(sdpush_vehicle_geofence_exited_temporary,
+                    postData.Add(geofenceExitedTempByPush,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceExitedTempByPushKey);
-                    postData.Add(sdsms_vehicle_geofence_exited_temporary,
+                    postData.Add(geofenceExitedTempBySms,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGeofenceExitedTempBySmsKey);
-                    postData.Add(sdemail_vehicle_glassbreak,
+                    postData.Add(glassbreakByEmail,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGlassbreakByEmailKey);
-                    postData.Add(sdpush_vehicle_glassbreak,
+                    postData.Add(glassbreakByPush,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGlassbreakByPushKey);
-                    postData.Add(sdsms_vehicle_glassbreak,
+                    postData.Add(glassbreakBySms,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleGlassbreakBySmsKey);
-                    postData.Add(sdemail_vehicle_speeding,
+                    postData.Add(speedingByEmail,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleSpeedingByEmailKey);
-                    postData.Add(sdpush_vehicle_speeding,
+                    postData.Add(speedingByPush,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleSpeedingByPushKey);
-                    postData.Add(sdsms_vehicle_speeding,
+                    postData.Add(speedingBySms,
                                  InnovativeResource.InnovativeResource.
                                  FTSUserVehicleSpeedingBySmsKey);
                     // With no network the form is not sent. The user sees only the connectivity
@@ -1678,11 +1678,11 @@ namespace TorsaNor.ViewModels
             {
                 // If the service returns null, reading PendingVehicles throws. The catch below
                 // handles that, and the visibility flag keeps its earlier value.
-                CompletesetupResponseModel getConfigurationResponseModel =
+                CompletesetupResponseModel pendingVehicleResponse =
                 await GetPendingVehicleService.GetPendingVehicle().ConfigureAwait(true);
                 // This replaces the whole collection instead of filling the old one, so the
                 // setter's change notice is what refreshes the picker.
-                PendingVehicleList = getConfigurationResponseModel.PendingVehicles;
+                PendingVehicleList = pendingVehicleResponse.PendingVehicles;
                 // The picker is shown only when at least one pending device exists. A null or
                 // empty list hides it, and OnContinueClick then does not require a selection.
                 if (PendingVehicleList != null)
