@@ -28,7 +28,7 @@ namespace TorsaNor.ViewModels
         private TimeSpan notificationStarTime, notificationEndTime;
         private ObservableCollection<Image> imageList;
         private ObservableCollection<Image> FilterEventimageList;
-        private ObservableCollection<Image> FilterimageList;
+        private ObservableCollection<Image> allImageList;
         private ObservableCollection<EventSelectListItem> eventsList;
         private EventSelectListItem selectedEvent;        
         private bool isVisibleFrame;
@@ -296,7 +296,7 @@ namespace TorsaNor.ViewModels
         });
 
 
-        public Command CommandForShareThumbnaileOnEmailO => new Command(async () =>
+        public Command CommandForShareThumbnailOnEmail => new Command(async () =>
         {
             IsBusy = true;
             // This shares whichever image was last opened through CommandForSowThumbnail, which
@@ -379,24 +379,22 @@ namespace TorsaNor.ViewModels
             {
                 // The date and the time of day are combined into one instant, for example the 9th
                 // plus 14:30:00 gives the 9th at 14:30.
-                DateTime StaratDateTime = NotificationStartDate.Add(NotificationStarTime);
-                DateTime EndDateTime = NotificationEndDate.Add(NotificationEndTime);
-                Convert.ToString(StaratDateTime, CultureInfo.InvariantCulture);
-                Convert.ToString(EndDateTime, CultureInfo.InvariantCulture);
+                DateTime startAt = NotificationStartDate.Add(NotificationStarTime);
+                DateTime endAt = NotificationEndDate.Add(NotificationEndTime);
                 // The invariant culture keeps the format the same whatever locale the device uses.
-                string startDateTime = StaratDateTime.ToString(InnovativeResource.DateFormatAPI, DateTimeFormatInfo.InvariantInfo);
-                string endDateTime = EndDateTime.ToString(InnovativeResource.DateFormatAPI, DateTimeFormatInfo.InvariantInfo);
+                string startDateTime = startAt.ToString(InnovativeResource.DateFormatAPI, DateTimeFormatInfo.InvariantInfo);
+                string endDateTime = endAt.ToString(InnovativeResource.DateFormatAPI, DateTimeFormatInfo.InvariantInfo);
                 IsBusy = true;
                 // The form carries three parts: start, end and vehicle id. The vehicle comes from
                 // the global ConstantsFiels.Currentvehicle.
                 using (MultipartFormDataContent postData = new MultipartFormDataContent())
                 {
                     StringContent vehicleId = new StringContent(Convert.ToString(ConstantsFiels.Currentvehicle.Id, CultureInfo.InvariantCulture));                   
-                    StringContent enddt = new StringContent(endDateTime);
-                    StringContent stdt = new StringContent(startDateTime);
-                    postData.Add(enddt, InnovativeResource.GalleryEndAt);
+                    StringContent endAtContent = new StringContent(endDateTime);
+                    StringContent startAtContent = new StringContent(startDateTime);
+                    postData.Add(endAtContent, InnovativeResource.GalleryEndAt);
                     postData.Add(vehicleId, InnovativeResource.GalleryId);                  
-                    postData.Add(stdt, InnovativeResource.GalleryStartAt);
+                    postData.Add(startAtContent, InnovativeResource.GalleryStartAt);
                     GalleryResponseModel res = new GalleryResponseModel();
                     // When offline, only the alert is shown: Helper.IsStatusCode still tells of an
                     // earlier call, so the list and the filter choices are left as they are.
@@ -414,13 +412,13 @@ namespace TorsaNor.ViewModels
                     if (Helper.IsStatusCode)
                     {
                         IsBusy = false;
-                        FilterimageList = res.Images;
+                        allImageList = res.Images;
                         // Each image is given the commands its item template binds to. ToList
                         // copies the items so ForEach can be used; the items themselves are
                         // changed in place.
-                        FilterimageList.ToList().ForEach(s => s.CommandForShowThumbnails = CommandForSowThumbnail);
-                        FilterimageList.ToList().ForEach(s => s.CommandForShareImage = CommandForShareImageOnEmail);
-                        ImageList = FilterimageList;
+                        allImageList.ToList().ForEach(s => s.CommandForShowThumbnails = CommandForSowThumbnail);
+                        allImageList.ToList().ForEach(s => s.CommandForShareImage = CommandForShareImageOnEmail);
+                        ImageList = allImageList;
                         EventsList = res.EventSelectListItems;
                         // The placeholder is put back at the top, because the server's event list
                         // replaces the whole collection.
@@ -446,8 +444,8 @@ namespace TorsaNor.ViewModels
                         await Application.Current.MainPage.DisplayAlert(InnovativeResource.AlertMessageHeader, Helper.ErrorMessage, InnovativeResource.CancelButton).ConfigureAwait(true);
                     }
 
-                    enddt.Dispose();
-                    stdt.Dispose();
+                    endAtContent.Dispose();
+                    startAtContent.Dispose();
                     vehicleId.Dispose();
                 }
             }
@@ -498,9 +496,8 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                Image imgMode = image;
                 IsVisibleFrame = true;
-                ThumbnailImage = imgMode.Source;
+                ThumbnailImage = image.Source;
                 ThumbnailEvent = image.Event;
                 ReceivedTime = image.Received;
             }
@@ -526,14 +523,14 @@ namespace TorsaNor.ViewModels
             try
             {
                 // This query is lazy, so it is only evaluated in the else branch. If
-                // FilterimageList is null because no load has finished, the call throws and the
+                // allImageList is null because no load has finished, the call throws and the
                 // global handler receives the exception.
-                var filteredImage = FilterimageList.Where(x => x.Event == SelectedEvent.Text);
+                var filteredImage = allImageList.Where(x => x.Event == SelectedEvent.Text);
                 // The choice is matched by display text, so the placeholder text itself means "no
                 // filter". Image.Event is also compared to the event's text, not its Value.
                 if (SelectedEvent.Text == InnovativeResource.SelectEventKey)
                 {
-                    ImageList = FilterimageList;
+                    ImageList = allImageList;
                 }
                 else
                 {
