@@ -148,7 +148,7 @@ namespace TorsaNor.ViewModels
         /// Guards the add-contact command against re-entry while its popups are switching; true
         /// means a new tap is accepted.
         /// </summary>
-        private bool isClicked = true;
+        private bool isClickable = true;
         #endregion
         #endregion
         #region Constructor
@@ -228,16 +228,16 @@ namespace TorsaNor.ViewModels
                 {
                     // If a popup call throws, the flag stays false and further add taps are
                     // ignored for the life of this view model.
-                    if (isClicked == true)
+                    if (isClickable == true)
                     {
-                        isClicked = false;
+                        isClickable = false;
                         // Closes the account popup first so the contact popup is not stacked on
                         // top of it.
                         await PopupNavigation.Instance.PopAsync(true).ConfigureAwait(true);
                         // Null tells the contact popup it is adding rather than editing.
                         AddUpdateContactViewModel.CurrentContactDetail = null;
                         await PopupNavigation.Instance.PushAsync(new AddUpdateContactPage(), true).ConfigureAwait(true);
-                        isClicked = true;
+                        isClickable = true;
                     }
                 }));
             }
@@ -288,11 +288,11 @@ namespace TorsaNor.ViewModels
                     // "hh:mm:ss", e.g. "07:30:00".
                     var fromTime = new StringContent(StartTime.ToString());
                     var ToTime = new StringContent(EndTime.ToString());
-                    var Userid = new StringContent(Convert.ToString(ConstantsFiels.newAccountId, CultureInfo.InvariantCulture));
+                    var accountId = new StringContent(Convert.ToString(ConstantsFiels.newAccountId, CultureInfo.InvariantCulture));
                     // Null speed limit converts to an empty string, so the field is still sent.
                     var speed = new StringContent(Convert.ToString(SpeedLimit, CultureInfo.InvariantCulture));
                     postData.Add(ToTime, InnovativeResource.InnovativeResource.AccountUpdateNotificationsEndAt);
-                    postData.Add(Userid, InnovativeResource.InnovativeResource.AccountUpdateId);
+                    postData.Add(accountId, InnovativeResource.InnovativeResource.AccountUpdateId);
                     postData.Add(fromTime, InnovativeResource.InnovativeResource.AccountUpdateNotificationsStartAt);
                     postData.Add(speed, InnovativeResource.InnovativeResource.AccountSpeedLimitKey);
                     IsBusy = true;

@@ -313,10 +313,10 @@ namespace TorsaNor.ViewModels
         /// </summary>
         bool IsContactValid()
         {
-            Regex isValidEmail = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
+            Regex validateEmailRegex = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
             // The numeric keyboard still offers signs and separators, so digits are checked, not
             // only the length.
-            Regex isValidPhone = new Regex("^[0-9]{10}$");
+            Regex validatePhoneRegex = new Regex("^[0-9]{10}$");
             if (string.IsNullOrEmpty(Name))
             {
                 NameError = InnovativeResource.InnovativeResource.EnterName;
@@ -329,13 +329,13 @@ namespace TorsaNor.ViewModels
                 IsEmailErrorVisible = true;
                 return false;
             }
-            if (!isValidEmail.IsMatch(Email))
+            if (!validateEmailRegex.IsMatch(Email))
             {
                 EmailError = InnovativeResource.InnovativeResource.InvalidEmailId;
                 IsEmailErrorVisible = true;
                 return false;
             }
-            if (string.IsNullOrEmpty(Phone) || !isValidPhone.IsMatch(Phone))
+            if (string.IsNullOrEmpty(Phone) || !validatePhoneRegex.IsMatch(Phone))
             {
                 PhoneError = InnovativeResource.InnovativeResource.EnterPhone;
                 IsPhoneErrorVisible = true;

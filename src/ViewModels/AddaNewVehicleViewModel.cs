@@ -73,7 +73,7 @@ namespace TorsaNor.ViewModels
                         deviceObject.Add(
                        new DeviceSelectListItem()
                        {
-                           Text = Convert.ToString(item.Imei),
+                           Text = item.Imei,
                            Value = item.Id,
                        });
                     }

@@ -57,9 +57,9 @@ namespace TorsaNor.ViewModels
         
         private double lockWidth;
 
-        private DateTime localDate;
+        private DateTime lastLocateTime;
 
-        private DateTime nowDate;
+        private DateTime locateTapTime;
 
 
         private string imageForArmDisarmText;
@@ -469,7 +469,7 @@ namespace TorsaNor.ViewModels
         /// one is still being pushed. If a push throws, the flag stays false and every guarded
         /// command stops responding until a new view model is made.
         /// </summary>
-        bool isClicked = true;
+        bool isClickable = true;
         public Command cmdForProfile;
         public Command CommandForProfile
         {
@@ -479,15 +479,15 @@ namespace TorsaNor.ViewModels
                 if (cmdForProfile == null)
                     cmdForProfile = new Command(async () =>
                     {
-                        if (isClicked)
+                        if (isClickable)
                         {
                             try
                             {
                                 ContainerMainViewModel.UpdateHamburgerMenuMargin();
-                                isClicked = false;
+                                isClickable = false;
                                 hideFlyoutMenu();
                                 await PopupNavigation.Instance.PushAsync(new ProfilePage(), true).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
                             catch (Exception ex)
                             {
@@ -515,13 +515,13 @@ namespace TorsaNor.ViewModels
                                                         {
                                                             if (MenuListItems.Count > 1)
                                                             {
-                                                                if (isClicked)
+                                                                if (isClickable)
                                                                 {
                                                                     UpdateHamburgerMenuMargin();
-                                                                    isClicked = false;
+                                                                    isClickable = false;
                                                                     hideFlyoutMenu();
                                                                     Application.Current.MainPage = new NavigationPage(new VehicleListPage());
-                                                                    isClicked = true;
+                                                                    isClickable = true;
                                                                 }
                                                             }
                                                             else
@@ -586,12 +586,12 @@ namespace TorsaNor.ViewModels
                     {
                         try
                         {
-                            if (isClicked)
+                            if (isClickable)
                             {
-                                isClicked = false;
+                                isClickable = false;
                                 Preferences.Set(InnovativeResource.InnovativeResource.IsLoginKey, InnovativeResource.InnovativeResource.IsLoginFalse);
                                 await Navigation.PushModalAsync(new LoginPage()).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
 
                         }
@@ -615,13 +615,13 @@ namespace TorsaNor.ViewModels
                     {
                         try
                         {
-                            if (isClicked)
+                            if (isClickable)
                             {
                                 UpdateHamburgerMenuMargin();
-                                isClicked = false;
+                                isClickable = false;
                                 hideFlyoutMenu();
                                 await PopupNavigation.Instance.PushAsync(new MorePage(), true).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
 
                         }
@@ -645,11 +645,11 @@ namespace TorsaNor.ViewModels
                     {
                         try
                         {
-                            if (isClicked)
+                            if (isClickable)
                             {
-                                isClicked = false;
+                                isClickable = false;
                                 await PopupNavigation.Instance.PushAsync(new NotificationsPage(), true).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
 
                         }
@@ -673,13 +673,13 @@ namespace TorsaNor.ViewModels
                     {
                         try
                         {
-                            if (isClicked)
+                            if (isClickable)
                             {
                                 UpdateHamburgerMenuMargin();
-                                isClicked = false;
+                                isClickable = false;
                                 hideFlyoutMenu();
                                 await PopupNavigation.Instance.PushAsync(new ActivateNewDevicePage(), true).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
 
                         }
@@ -702,11 +702,11 @@ namespace TorsaNor.ViewModels
                 if (cmdForVehicle == null)
                     cmdForVehicle = new Command(async () =>
                     {
-                        if (isClicked)
+                        if (isClickable)
                         {
                             try
                             {
-                                isClicked = false;
+                                isClickable = false;
                                 // Configuration is reloaded first so the update page gets the
                                 // vehicle's newest server data. The current vehicle is then found
                                 // again by Id in the new list. If it is gone, FirstOrDefault gives
@@ -718,12 +718,12 @@ namespace TorsaNor.ViewModels
                                 {
                                     await PopupNavigation.Instance.PushAsync(new VehicleUpdatePage(ConstantsFiels.Currentvehicle), true).ConfigureAwait(true);
                                 }
-                                isClicked = true;
+                                isClickable = true;
                             }
                             catch (Exception ex)
                             {
                                 HandleException.GlobalError(ex);
-                                isClicked = true;
+                                isClickable = true;
                             }
                         }
                     });
@@ -739,15 +739,15 @@ namespace TorsaNor.ViewModels
                 if (cmdForAccount == null)
                     cmdForAccount = new Command(async () =>
                     {
-                        if (isClicked)
+                        if (isClickable)
                         {
                             try
                             {
                                 UpdateHamburgerMenuMargin();
-                                isClicked = false;
+                                isClickable = false;
                                 hideFlyoutMenu();
                                 await PopupNavigation.Instance.PushAsync(new AccountPage(), true).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
                             catch (Exception ex)
                             {
@@ -767,15 +767,15 @@ namespace TorsaNor.ViewModels
                 if (cmdForAddaVehicle == null)
                     cmdForAddaVehicle = new Command(async () =>
                     {
-                        if (isClicked)
+                        if (isClickable)
                         {
                             try
                             {
                                 UpdateHamburgerMenuMargin();
-                                isClicked = false;
+                                isClickable = false;
                                 hideFlyoutMenu();
                                 await PopupNavigation.Instance.PushAsync(new AddavehiclePage(), true).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
                             catch (Exception ex)
                             {
@@ -812,7 +812,7 @@ namespace TorsaNor.ViewModels
                         try
                         {
                             // Tap time for OnLocateClick's same-minute check.
-                            nowDate = DateTime.Now;
+                            locateTapTime = DateTime.Now;
                             if (Connectivity.NetworkAccess==NetworkAccess.Internet)  
                             {
                                 await OnLocateClick().ConfigureAwait(true);
@@ -840,13 +840,13 @@ namespace TorsaNor.ViewModels
                 if (cmdForGallery == null)
                     cmdForGallery = new Command(async () =>
                     {
-                        if (isClicked)
+                        if (isClickable)
                         {                            
                             try
                             {
-                                isClicked = false;
+                                isClickable = false;
                                 await PopupNavigation.Instance.PushAsync(new GalleryPage(), true).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
                             catch (Exception ex)
                             {
@@ -904,13 +904,13 @@ namespace TorsaNor.ViewModels
                 if (cmdForTrips == null)
                     cmdForTrips = new Command(async () =>
                     {
-                        if (isClicked)
+                        if (isClickable)
                         {
                             try
                             {
-                                isClicked = false;
+                                isClickable = false;
                                 await PopupNavigation.Instance.PushAsync(new TripsPage(), true).ConfigureAwait(true);
-                                isClicked = true;
+                                isClickable = true;
                             }
                             catch (Exception ex)
                             {
@@ -1043,11 +1043,11 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                if (isClicked)
+                if (isClickable)
                 {
-                    isClicked = false;
+                    isClickable = false;
                     await PopupNavigation.Instance.PushAsync(new MorePage(), true).ConfigureAwait(true);
-                    isClicked = true;
+                    isClickable = true;
                 }
             }
             catch (Exception ex)
@@ -1059,11 +1059,11 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                if (isClicked)
+                if (isClickable)
                 {
-                    isClicked = false;
+                    isClickable = false;
                     await Navigation.PushModalAsync(new LoginPage()).ConfigureAwait(true);
-                    isClicked = true;
+                    isClickable = true;
                 }
 
             }
@@ -1077,11 +1077,11 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                if (isClicked)
+                if (isClickable)
                 {
-                    isClicked = false;
+                    isClickable = false;
                     await PopupNavigation.Instance.PushAsync(new NotificationsPage(), true).ConfigureAwait(true);
-                    isClicked = true;
+                    isClickable = true;
                 }
             }
             catch (Exception ex)
@@ -1094,11 +1094,11 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                if (isClicked)
+                if (isClickable)
                 {
-                    isClicked = false;
+                    isClickable = false;
                     await PopupNavigation.Instance.PushAsync(new ActivateNewDevicePage(), true).ConfigureAwait(true);
-                    isClicked = true;
+                    isClickable = true;
                 }
 
             }
@@ -1112,11 +1112,11 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                if (isClicked)
+                if (isClickable)
                 {
-                    isClicked = false;
+                    isClickable = false;
                     await PopupNavigation.Instance.PushAsync(new AccountPage(), true).ConfigureAwait(true);
-                    isClicked = true;
+                    isClickable = true;
                 }
             }
             catch (Exception ex)
@@ -1129,33 +1129,33 @@ namespace TorsaNor.ViewModels
         /// Makes the chosen vehicle current in ConstantsFiels and on screen. It then reloads the
         /// arm state, the last known position and the map. A null vehicle is ignored.
         /// </summary>
-        public async Task OnVehicleSelected(Vehicle req)
+        public async Task OnVehicleSelected(Vehicle vehicle)
         {
             try
             {
-                if (req != null)
+                if (vehicle != null)
                 {
-                    ConstantsFiels.Currentvehicle = req;
+                    ConstantsFiels.Currentvehicle = vehicle;
                     DynamicDropDownImage = InnovativeResource.InnovativeResource.DropdownKey;
-                    if (req != null)
+                    if (vehicle != null)
                     {
-                        VehicleName = req.FullName;
-                        VehicleBattery = req.BatteryPercent;
-                        VehicleBatteryLevel = req.BatteryLevel;
+                        VehicleName = vehicle.FullName;
+                        VehicleBattery = vehicle.BatteryPercent;
+                        VehicleBatteryLevel = vehicle.BatteryLevel;
                         IsVehicleList = false;
-                        ConstantsFiels.newVehicleId = req.Id;
+                        ConstantsFiels.newVehicleId = vehicle.Id;
 
-                        if (req.DeviceId.HasValue)
+                        if (vehicle.DeviceId.HasValue)
                         {
-                            ConstantsFiels.newDeviceId = req.DeviceId.Value;
+                            ConstantsFiels.newDeviceId = vehicle.DeviceId.Value;
                         }
 
-                        ConstantsFiels.CurrentdeviceHasCamera = req.DeviceHasCamera;
-                        ConstantsFiels.CurrentdeviceHasBattery = req.DeviceHasBattery;
+                        ConstantsFiels.CurrentdeviceHasCamera = vehicle.DeviceHasCamera;
+                        ConstantsFiels.CurrentdeviceHasBattery = vehicle.DeviceHasBattery;
                         // Arm state comes from the server, not from the Vehicle item in the list,
                         // which may be out of date. It is read again below after the location
                         // call.
-                        var vehicleResponse = await GetVehicleServices.GetVehicleDetail(req.Id);
+                        var vehicleResponse = await GetVehicleServices.GetVehicleDetail(vehicle.Id);
                         ConstantsFiels.IsArmed = vehicleResponse.Vehicle.IsArmed;
 
                         
@@ -1286,29 +1286,29 @@ namespace TorsaNor.ViewModels
         /// <summary>
         /// Refreshes the map with the vehicle's latest position while IsBusy shows the spinner. The
         /// timer ends the busy state on its own: 5 s when a repeat tap comes in the same minute or
-        /// the device has a battery, otherwise 60 s. Both localDate and nowDate are cut to whole
-        /// minutes, so a tap at 10:42:05 after a locate finished at 10:42:59 counts as the same
-        /// minute and returns at once without asking the server again.
+        /// the device has a battery, otherwise 60 s. Both lastLocateTime and locateTapTime are cut
+        /// to whole minutes, so a tap at 10:42:05 after a locate finished at 10:42:59 counts as the
+        /// same minute and returns at once without asking the server again.
         /// </summary>
         public async Task OnLocateClick()
         {
             try
             {
-                DateTime myLocalDateTime = new DateTime(localDate.Year, localDate.Month, localDate.Day, localDate.Hour, localDate.Minute, 0);
-                DateTime mynowDateTime = new DateTime(nowDate.Year, nowDate.Month, nowDate.Day, nowDate.Hour, nowDate.Minute, 0);
+                DateTime lastLocateMinute = new DateTime(lastLocateTime.Year, lastLocateTime.Month, lastLocateTime.Day, lastLocateTime.Hour, lastLocateTime.Minute, 0);
+                DateTime locateTapMinute = new DateTime(locateTapTime.Year, locateTapTime.Month, locateTapTime.Day, locateTapTime.Hour, locateTapTime.Minute, 0);
 
 
                 // True only when the last finished locate and this tap fall in the same calendar
-                // minute. Before any locate has finished, localDate is still DateTime.MinValue, so
+                // minute. Before any locate has finished, lastLocateTime is still DateTime.MinValue, so
                 // the first tap is never treated as a repeat.
-                bool check = myLocalDateTime == mynowDateTime ? true : false;
+                bool isSameMinute = lastLocateMinute == locateTapMinute ? true : false;
                 IsBusy = true;
                 // A new timer is made on every tap. The one from an earlier tap is released
                 // first, so it can no longer call StopTimer.
                 timer?.Dispose();
                 timer = new System.Timers.Timer()
                 {
-                    Interval = check || ConstantsFiels.CurrentdeviceHasBattery ? 5000 : 60000,
+                    Interval = isSameMinute || ConstantsFiels.CurrentdeviceHasBattery ? 5000 : 60000,
                     Enabled = true
                 };
                 // The handler runs on a thread-pool thread, not the UI thread. Through StopTimer
@@ -1318,7 +1318,7 @@ namespace TorsaNor.ViewModels
 
                 // A repeat in the same minute only shows the spinner for the short timer interval
                 // and then leaves; StopTimer at the bottom is not reached on this path.
-                if (check)
+                if (isSameMinute)
                 {
                     return;
                 }
@@ -1329,8 +1329,7 @@ namespace TorsaNor.ViewModels
                 // new fix.
                 if (ConstantsFiels.CurrentdeviceHasBattery)
                 {
-                    var locationModel = await GetLocationService.GetLocation().ConfigureAwait(true);
-                    var location = locationModel;
+                    var location = await GetLocationService.GetLocation().ConfigureAwait(true);
 
 
                     // refreshMp belongs to the map view. Sending it to the main thread keeps the
@@ -1341,7 +1340,7 @@ namespace TorsaNor.ViewModels
                     });
                     // The minute of a finished locate, checked against the next tap to skip a
                     // quick repeat.
-                    localDate = DateTime.Now;
+                    lastLocateTime = DateTime.Now;
                     // This call is not awaited, so the battery values read next come from
                     // ConstantsFiels as they were before this locate, not from the response.
                     var vehicleResponse = GetVehicleServices.GetVehicleDetail(ConstantsFiels.newVehicleId).ConfigureAwait(true);
@@ -1363,8 +1362,7 @@ namespace TorsaNor.ViewModels
 
                     while (locating)
                     {
-                        var locationModel = await GetLocationService.GetLocation().ConfigureAwait(true);
-                        var location = locationModel;
+                        var location = await GetLocationService.GetLocation().ConfigureAwait(true);
 
                         // The loop keeps going only while the fix is unchanged and IsBusy is still
                         // true. When the timer fires it clears IsBusy, which ends the loop after
@@ -1388,7 +1386,7 @@ namespace TorsaNor.ViewModels
                             // and for the check in OnVehicleSelected.
                             ConstantsFiels.OldReceivedAt = location.Device.ReceivedAt;
                             ConstantsFiels.OldReceivedAtPrecise = location.Device.ReceivedAtPrecise;
-                            localDate = DateTime.Now;
+                            lastLocateTime = DateTime.Now;
                             var vehicleResponse = GetVehicleServices.GetVehicleDetail(ConstantsFiels.newVehicleId).ConfigureAwait(true);
                             VehicleBattery = ConstantsFiels.newBatteryPercent;
                             VehicleBatteryLevel = ConstantsFiels.newBatteryLevel;
@@ -1458,7 +1456,7 @@ namespace TorsaNor.ViewModels
             try
             {
                 IsBusy = true;
-                var result = await CapturephotoService.PutCapturephoto().ConfigureAwait(true);
+                await CapturephotoService.PutCapturephoto().ConfigureAwait(true);
                  
                 IsBusy = false;
                 if (Helper.IsStatusCode)
@@ -1484,7 +1482,7 @@ namespace TorsaNor.ViewModels
             try
             {
                 IsBusy = true;
-                var result = await SosService.PutSOS().ConfigureAwait(true);
+                await SosService.PutSOS().ConfigureAwait(true);
 
                 IsBusy = false;
                 if (Helper.IsStatusCode)
@@ -1508,7 +1506,7 @@ namespace TorsaNor.ViewModels
             try
             {
                 IsBusy = true;
-                var result = await StrobelightService.PutStrobelight().ConfigureAwait(true);
+                await StrobelightService.PutStrobelight().ConfigureAwait(true);
 
                 IsBusy = false;
                 if (Helper.IsStatusCode)
@@ -1614,17 +1612,17 @@ namespace TorsaNor.ViewModels
             try
             {
                 var notificationResponse = await GetNotificationService.GetNotification().ConfigureAwait(true);
-                int totalCount = notificationResponse.Notifications.Where(x => !x.IsRead).Count();
-                if (totalCount > 0)
+                int unreadCount = notificationResponse.Notifications.Where(x => !x.IsRead).Count();
+                if (unreadCount > 0)
                 {
                     IsVisibleNotificationCount = true;
-                    if (totalCount > 99)
+                    if (unreadCount > 99)
                     {
                         TotalNotificationCount = "99+";
                     }
                     else
                     {
-                        TotalNotificationCount = totalCount.ToString();
+                        TotalNotificationCount = unreadCount.ToString();
                     }
                 }
                 else

@@ -192,15 +192,15 @@ namespace TorsaNor.ViewModels
                         using (var postData = new MultipartFormDataContent())
                         {
                             // Send form text data to server
-                            var feedbackMessage = new StringContent(FeedbackMessage);
+                            var messageContent = new StringContent(FeedbackMessage);
                             // The key comes from the resource file, so the server's field name
                             // depends on that resource value.
-                            postData.Add(feedbackMessage, InnovativeResource.InnovativeResource.ResetPasswordMessage);
+                            postData.Add(messageContent, InnovativeResource.InnovativeResource.ResetPasswordMessage);
                             // Post the feedback form to the server
                             await FeedbackService.PostFeedback(postData).ConfigureAwait(true);
                             // The part is disposed explicitly after the post completes. It is also
                             // released when the multipart container is disposed.
-                            feedbackMessage.Dispose();
+                            messageContent.Dispose();
                         }
                     }
                 }

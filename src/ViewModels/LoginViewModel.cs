@@ -22,7 +22,7 @@ namespace TorsaNor.ViewModels
 		string userNameError;
 		string passwordError;
 		string dynamicPasswordImage;
-        private bool isClicked = true;
+        private bool isClickable = true;
         internal INavigation Navigation;
         bool isUserErrorVisible;
 		bool isPasswordErrorVisible;
@@ -390,11 +390,11 @@ namespace TorsaNor.ViewModels
 		{
             try
             {
-                if (isClicked)
+                if (isClickable)
                 {
-                    isClicked = false;
+                    isClickable = false;
                     await PopupNavigation.Instance.PushAsync(new UserRegistrationPage(), true);
-                    isClicked = true;
+                    isClickable = true;
                 }
                
             }
@@ -411,11 +411,11 @@ namespace TorsaNor.ViewModels
 		{
             try
             {
-                if (isClicked)
+                if (isClickable)
                 {
-                    isClicked = false;
+                    isClickable = false;
                     await Navigation.PushModalAsync(new ForgetPasswordPage());
-                    isClicked = true;
+                    isClickable = true;
                 }
             }
             catch (Exception ex)

@@ -119,9 +119,9 @@ namespace TorsaNor.ViewModels {
 
             try {
                 await Browser.OpenAsync(url: "https://portal.tracker.example/help-mobile-app", mode: BrowserLaunchMode.SystemPreferred);
-            } catch (Exception s)
+            } catch (Exception ex)
             {
-                HandleException.GlobalError(s);
+                HandleException.GlobalError(ex);
             }
         }
 
@@ -142,8 +142,8 @@ namespace TorsaNor.ViewModels {
         public static async Task OnCancelClick() {
             try {
                 await PopupNavigation.Instance.PopAsync(true).ConfigureAwait(true);
-            } catch (Exception x) {
-                HandleException.GlobalError(x);
+            } catch (Exception ex) {
+                HandleException.GlobalError(ex);
             }
         }
 
@@ -155,8 +155,8 @@ namespace TorsaNor.ViewModels {
             try {
                 PopupNavigation.Instance.PopAsync(true).ConfigureAwait(false);
                 await PopupNavigation.Instance.PushAsync(new Views.AboutPage(), true).ConfigureAwait(true);
-            } catch (Exception x) {
-                HandleException.GlobalError(x);
+            } catch (Exception ex) {
+                HandleException.GlobalError(ex);
             }
         }
 
@@ -166,8 +166,8 @@ namespace TorsaNor.ViewModels {
         public static async Task OnHelpClick() {
             try {
                 PopupNavigation.Instance.PopAsync(true).ConfigureAwait(false);
-            } catch (Exception x) {
-                HandleException.GlobalError(x);
+            } catch (Exception ex) {
+                HandleException.GlobalError(ex);
             }
         }
 
@@ -182,8 +182,8 @@ namespace TorsaNor.ViewModels {
                 // Login is pushed modally on the supplied Navigation, covering the current page
                 // stack.
                 await Navigation.PushModalAsync(new NavigationPage(new Views.LoginPage())).ConfigureAwait(true);
-            } catch (Exception x) {
-                HandleException.GlobalError(x);
+            } catch (Exception ex) {
+                HandleException.GlobalError(ex);
             }
         }
 
@@ -191,8 +191,8 @@ namespace TorsaNor.ViewModels {
             try {
                 PopupNavigation.Instance.PopAsync(true).ConfigureAwait(true);
                 await PopupNavigation.Instance.PushAsync(new Views.FeedbackPage()).ConfigureAwait(true);
-            } catch (Exception x) {
-                HandleException.GlobalError(x);
+            } catch (Exception ex) {
+                HandleException.GlobalError(ex);
             }
         }
 

@@ -104,8 +104,8 @@ namespace TorsaNor.ViewModels {
 
             try {
                 await PopupNavigation.Instance.PopAsync(true).ConfigureAwait(true);
-            } catch (Exception x) {
-                HandleException.GlobalError(x);
+            } catch (Exception ex) {
+                HandleException.GlobalError(ex);
             }
         }
 
@@ -156,18 +156,18 @@ namespace TorsaNor.ViewModels {
         /// </summary>
         public async Task ReadNotification() {
             try {
-                var NotificationRequestModel = new NotificationRequestModel();
-                NotificationRequestModel.Ids = ConstantsFiels.NotificationIdList;
+                var readRequest = new NotificationRequestModel();
+                readRequest.Ids = ConstantsFiels.NotificationIdList;
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet) {
-                    if (NotificationRequestModel != null) {
-                        if (NotificationRequestModel.Ids.Count > 0) {
-                            foreach (int id in NotificationRequestModel.Ids) {
+                    if (readRequest != null) {
+                        if (readRequest.Ids.Count > 0) {
+                            foreach (int id in readRequest.Ids) {
                                 // Update Notification API
                                 using (var postData = new System.Net.Http.MultipartFormDataContent()) {
                                     // The id is formatted with the invariant culture so the posted
                                     // digits do not depend on device locale.
-                                    using (var id1 = new System.Net.Http.StringContent(Convert.ToString(id, System.Globalization.CultureInfo.InvariantCulture))) {
-                                        postData.Add(id1, InnovativeResource.InnovativeResource.NotificationMessageIdKey);
+                                    using (var idContent = new System.Net.Http.StringContent(Convert.ToString(id, System.Globalization.CultureInfo.InvariantCulture))) {
+                                        postData.Add(idContent, InnovativeResource.InnovativeResource.NotificationMessageIdKey);
                                         await UpdateNotificationService.PostNotification(postData).ConfigureAwait(true);
                                     }
                                 }

@@ -776,7 +776,7 @@ namespace TorsaNor.ViewModels
             try
             {
 
-                Regex isValidEmail = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
+                Regex validateEmailRegex = new Regex("^([\\w-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([\\w-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
                 if (string.IsNullOrEmpty(Name))
                 {
                     NameError = InnovativeResource.InnovativeResource.EnterName;
@@ -789,7 +789,7 @@ namespace TorsaNor.ViewModels
                     IsEmailErrorVisible = true;
                     return;
                 }
-                if (!isValidEmail.IsMatch(Email))
+                if (!validateEmailRegex.IsMatch(Email))
                 {
                     EmailError = InnovativeResource.InnovativeResource.InvalidEmailId;
                     IsEmailErrorVisible = true;
@@ -827,7 +827,7 @@ namespace TorsaNor.ViewModels
                 var userIdValue = Preferences.Get(InnovativeResource.InnovativeResource.APIParameter, InnovativeResource.InnovativeResource.ZeroValue);
                 var useremail = new StringContent(Email);
                 var username = new StringContent(Name);
-                var userId = new StringContent(Convert.ToString(userIdValue, CultureInfo.InvariantCulture));
+                var userId = new StringContent(userIdValue);
                 // Convert.ToString on a bool gives "True" or "False", and the server receives that
                 // text for each alert flag.
                 var movementStartedByEmail = new StringContent(Convert.ToString(IsEmailVehicleMovementStarted));
@@ -896,14 +896,14 @@ namespace TorsaNor.ViewModels
                 // empty. An unset code sends no field at all.
                 if (EmailVerificationCode != null)
                 {
-                    emailVerCode = new StringContent(Convert.ToString(EmailVerificationCode, CultureInfo.InvariantCulture));
+                    emailVerCode = new StringContent(EmailVerificationCode);
                     postData.Add(emailVerCode, InnovativeResource.InnovativeResource.ProfileEmailVerificiationCode);
                 }
                 // The phone field is added only when the number is non-empty. Otherwise it is left
                 // out of the form entirely.
                 if (phone != null && phone.Length > 0)
                 {
-                    userphone = new StringContent(Convert.ToString(phone, CultureInfo.InvariantCulture));
+                    userphone = new StringContent(phone);
                     postData.Add(userphone, InnovativeResource.InnovativeResource.ProfilePhone);
                 }
                 // IsBusy is set before the connectivity check. The offline branch below clears it
@@ -1089,20 +1089,20 @@ namespace TorsaNor.ViewModels
                 // means at least 10 characters, since any longer string also contains such a run.
                 // Example: "Abcdefgh1!" passes, and "Abcdef1!" fails because it has only 8
                 // characters.
-                Regex validateGuidRegex = new Regex("[0-9]+");
-                Regex validateGuidRegex1 = new Regex("[A-Z]+");
-                Regex validateGuidRegex2 = new Regex(".{10,15}");
-                Regex validateGuidRegex3 = new Regex("[a-z]+");
+                Regex containsDigit = new Regex("[0-9]+");
+                Regex containsUpperCase = new Regex("[A-Z]+");
+                Regex validatePasswordLength = new Regex(".{10,15}");
+                Regex containsLowerCase = new Regex("[a-z]+");
                 // Inside the character class, "-" is placed last so it is a literal hyphen, and
                 // "[" and "]" are escaped.
-                Regex validateGuidRegex4 = new Regex("[!@#$%^&*()_+=\\[{\\]};:<>|./?,-]");
+                Regex containsSpecialCharacter = new Regex("[!@#$%^&*()_+=\\[{\\]};:<>|./?,-]");
                 if (string.IsNullOrEmpty(Password))
                 {
                     PasswordError = InnovativeResource.InnovativeResource.EnterPassword;
                     IsPasswordErrorVisible = true;
                     return;
                 }
-                if ((!validateGuidRegex.IsMatch(Password)) || (!validateGuidRegex1.IsMatch(Password)) || (!validateGuidRegex2.IsMatch(Password)) || (!validateGuidRegex3.IsMatch(Password)) || (!validateGuidRegex4.IsMatch(Password)))
+                if ((!containsDigit.IsMatch(Password)) || (!containsUpperCase.IsMatch(Password)) || (!validatePasswordLength.IsMatch(Password)) || (!containsLowerCase.IsMatch(Password)) || (!containsSpecialCharacter.IsMatch(Password)))
                 {
                     PasswordError = InnovativeResource.InnovativeResource.PasswordPattern;
                     IsPasswordErrorVisible = true;
@@ -1129,15 +1129,15 @@ namespace TorsaNor.ViewModels
                 IsBusy = true;
 
                 using var postData = new MultipartFormDataContent();
-                var resPassword = new StringContent(Password);
-                var resConfirmPassword = new StringContent(ConfirmPassword);
-                postData.Add(resPassword, InnovativeResource.InnovativeResource.Password);
-                postData.Add(resConfirmPassword, InnovativeResource.InnovativeResource.PasswordConfirmation);
+                var passwordContent = new StringContent(Password);
+                var confirmPasswordContent = new StringContent(ConfirmPassword);
+                postData.Add(passwordContent, InnovativeResource.InnovativeResource.Password);
+                postData.Add(confirmPasswordContent, InnovativeResource.InnovativeResource.PasswordConfirmation);
                 await UpdatePasswordService.PutUpdatePassword(postData).ConfigureAwait(true);
                 // The parts are disposed straight after the PUT. postData disposes them again at
                 // the end of scope.
-                resPassword.Dispose();
-                resConfirmPassword.Dispose();
+                passwordContent.Dispose();
+                confirmPasswordContent.Dispose();
 
                 if (Helper.IsStatusCode)
                 {
@@ -1164,9 +1164,9 @@ namespace TorsaNor.ViewModels
                 Helper.IsStatusCode = false;
 
             }
-            catch (Exception el)
+            catch (Exception ex)
             {
-                HandleException.GlobalError(el);
+                HandleException.GlobalError(ex);
                 IsBusy = false;
             }
         }

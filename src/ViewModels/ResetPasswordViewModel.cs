@@ -221,10 +221,10 @@ namespace TorsaNor.ViewModels
                 IsBusy = true;
                 using (var postData = new MultipartFormDataContent())
                 {
-                    StringContent resPassword = new StringContent(Password);
-                    StringContent resConfirmPassword = new StringContent(ConfirmPassword);
-                    postData.Add(resPassword, InnovativeResource.InnovativeResource.Password);
-                    postData.Add(resConfirmPassword, InnovativeResource.InnovativeResource.PasswordConfirmation);
+                    StringContent passwordContent = new StringContent(Password);
+                    StringContent confirmPasswordContent = new StringContent(ConfirmPassword);
+                    postData.Add(passwordContent, InnovativeResource.InnovativeResource.Password);
+                    postData.Add(confirmPasswordContent, InnovativeResource.InnovativeResource.PasswordConfirmation);
 
                     if (Connectivity.NetworkAccess is NetworkAccess.Internet)
                     {
@@ -236,8 +236,8 @@ namespace TorsaNor.ViewModels
                         await Application.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.InternetConnetionHeader, InnovativeResource.InnovativeResource.InternetConnectionMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
                         return;
                     }
-                    resPassword.Dispose();
-                    resConfirmPassword.Dispose();
+                    passwordContent.Dispose();
+                    confirmPasswordContent.Dispose();
                 }
                 if (Helper.IsStatusCode)
                 {

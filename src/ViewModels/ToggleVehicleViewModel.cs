@@ -62,23 +62,23 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                Vehicle data = (currentvehicledetail as Vehicle);
+                Vehicle vehicle = (currentvehicledetail as Vehicle);
 
-                if (data.Id > 0)
+                if (vehicle.Id > 0)
                 {
-                    ConstantsFiels.newVehicleId = data.Id;
+                    ConstantsFiels.newVehicleId = vehicle.Id;
                 }
-                if (data.DeviceId.HasValue)
+                if (vehicle.DeviceId.HasValue)
                 {
-                    ConstantsFiels.newDeviceId = data.DeviceId.Value;
+                    ConstantsFiels.newDeviceId = vehicle.DeviceId.Value;
                 }
-                ConstantsFiels.newVehicleName = data.FullName;
-                ConstantsFiels.newBatteryPercent = data.BatteryPercent;
-                ConstantsFiels.newBatteryLevel = data.BatteryLevel;
-                ConstantsFiels.CurrentdeviceHasCamera = data.DeviceHasCamera;
-                ConstantsFiels.Currentvehicle = data;
-                ConstantsFiels.IsArmed = (await GetVehicleServices.GetVehicleDetail(data.Id).ConfigureAwait(true)).Vehicle.IsArmed;
-                ConstantsFiels.CurrentdeviceHasBattery = data.DeviceHasBattery;
+                ConstantsFiels.newVehicleName = vehicle.FullName;
+                ConstantsFiels.newBatteryPercent = vehicle.BatteryPercent;
+                ConstantsFiels.newBatteryLevel = vehicle.BatteryLevel;
+                ConstantsFiels.CurrentdeviceHasCamera = vehicle.DeviceHasCamera;
+                ConstantsFiels.Currentvehicle = vehicle;
+                ConstantsFiels.IsArmed = (await GetVehicleServices.GetVehicleDetail(vehicle.Id).ConfigureAwait(true)).Vehicle.IsArmed;
+                ConstantsFiels.CurrentdeviceHasBattery = vehicle.DeviceHasBattery;
                 var IsGuide = Preferences.Get(InnovativeResource.InnovativeResource.IsGuideTour, false);
                 Application.Current.MainPage = new MasterContainerPage();
                 if (IsGuide == false)
@@ -96,8 +96,8 @@ namespace TorsaNor.ViewModels
         {
             try
             {
-                IEnumerable<Vehicle> sortedVehicleList = vehicleSearchList.Where(x => x.FullName.ToLower().Contains(searchText.ToString().ToLower()));
-                VehicleLists = new ObservableCollection<Vehicle>(sortedVehicleList);
+                IEnumerable<Vehicle> matchingVehicles = vehicleSearchList.Where(x => x.FullName.ToLower().Contains(searchText.ToLower()));
+                VehicleLists = new ObservableCollection<Vehicle>(matchingVehicles);
             }
             catch (Exception ex)
             {

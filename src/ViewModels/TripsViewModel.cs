@@ -13,7 +13,6 @@ using TorsaNor.Utilities;
 using TorsaNor.Views;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
-using Std = TorsaNor.Utilities.ConstantsFiels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
@@ -37,7 +36,7 @@ namespace TorsaNor.ViewModels
         private TimeSpan tripsStarTime;
         private ObservableCollection<TripGroup> tripsList;
         private string driverNameText;
-        bool isClicked = true;
+        bool isClickable = true;
         public bool TripsStartDateIsClick;
         public bool TripsEndDateIsClick;
         public bool TripsStarTimeIsClick;
@@ -143,10 +142,10 @@ namespace TorsaNor.ViewModels
             {
                 if (cmdForTripPlay == null)
                 {
-                    // isClicked drops taps that arrive while a playback is loading. GetPointsList
+                    // isClickable drops taps that arrive while a playback is loading. GetPointsList
                     // catches its own exceptions, so the flag is restored even when loading fails
                     // or the parameter is not a TripsModel.
-                    cmdForTripPlay = new Command(async (req) => {  if (isClicked) { isClicked = false; TripsModel detail = req as TripsModel; await GetPointsList(detail).ConfigureAwait(true); isClicked = true; } });
+                    cmdForTripPlay = new Command(async (req) => {  if (isClickable) { isClickable = false; TripsModel detail = req as TripsModel; await GetPointsList(detail).ConfigureAwait(true); isClickable = true; } });
                 }
 
                 return cmdForTripPlay;
@@ -189,18 +188,16 @@ namespace TorsaNor.ViewModels
                 string endTime = endingTime.ToString(InnovativeResource.InnovativeResource.DateFormatAPI, DateTimeFormatInfo.InvariantInfo);
                 using (var postData = new MultipartFormDataContent())
                 {
-                    var requestId = Std.newVehicleId;
-                    StringContent vehicleId = new StringContent(Convert.ToString(requestId, CultureInfo.InvariantCulture));
-                    StringContent enddt = new StringContent(endTime);
-                    StringContent stdt = new StringContent(startTime);
-                    postData.Add(enddt, InnovativeResource.InnovativeResource.TripsEndAtKey);
+                    StringContent vehicleId = new StringContent(Convert.ToString(ConstantsFiels.newVehicleId, CultureInfo.InvariantCulture));
+                    StringContent endAtContent = new StringContent(endTime);
+                    StringContent startAtContent = new StringContent(startTime);
+                    postData.Add(endAtContent, InnovativeResource.InnovativeResource.TripsEndAtKey);
                     postData.Add(vehicleId, InnovativeResource.InnovativeResource.TripsIdKey);
-                    postData.Add(stdt, InnovativeResource.InnovativeResource.TripsStartAtKey);
+                    postData.Add(startAtContent, InnovativeResource.InnovativeResource.TripsStartAtKey);
                     TripsResponseModel res = new TripsResponseModel();
                     // When offline, only the alert is shown: Helper.IsStatusCode still tells of an
                     // earlier call, so the list is left as it is.
-                    NetworkAccess currentStatus = Connectivity.NetworkAccess;
-                    if (currentStatus == NetworkAccess.Internet)
+                    if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
                         res = await GetTripsService.PostTrips(postData).ConfigureAwait(true);
                     }
@@ -216,27 +213,27 @@ namespace TorsaNor.ViewModels
                     {
                         string previousdate = string.Empty;
                         string date = string.Empty;
-                        bool isvis = false;
+                        bool isDateHeader = false;
                         // The trips of all groups are flattened into one list. A group with no
                         // trips adds no rows.
-                        foreach (var item in res.TripGroups)
+                        foreach (var tripGroup in res.TripGroups)
                         {
-                            date = item.DateOn;
-                            foreach (var i in item.Trips)
+                            date = tripGroup.DateOn;
+                            foreach (var trip in tripGroup.Trips)
                             {
                                 // Only the first trip of each date gets a header. For example,
                                 // with dates A, A, B the rows are marked true, false, true. Two
                                 // consecutive groups with the same DateOn share a single header.
                                 if (previousdate != date)
                                 {
-                                    isvis = true;
+                                    isDateHeader = true;
                                 }
                                 else
                                 {
-                                    isvis = false;
+                                    isDateHeader = false;
                                 }
 
-                                datalist.Add(new TripsModel { DateOn = date, Distance = i.Distance, Driver = i.Driver, Duration = i.Duration, EndAddress = i.EndAddress, EndAt = i.EndAt, Id = i.Id, StartAddress = i.StartAddress, StartAt = i.StartAt, IsDateHeader = isvis });
+                                datalist.Add(new TripsModel { DateOn = date, Distance = trip.Distance, Driver = trip.Driver, Duration = trip.Duration, EndAddress = trip.EndAddress, EndAt = trip.EndAt, Id = trip.Id, StartAddress = trip.StartAddress, StartAt = trip.StartAt, IsDateHeader = isDateHeader });
                                 previousdate = date;
                             }
                         }
@@ -280,8 +277,8 @@ namespace TorsaNor.ViewModels
                         IsBusy = false;
                         await Application.Current.MainPage.DisplayAlert(InnovativeResource.InnovativeResource.AlertMessageHeader, Helper.ErrorMessage, InnovativeResource.InnovativeResource.CancelButton).ConfigureAwait(true);
                     }
-                    enddt.Dispose();
-                    stdt.Dispose();
+                    endAtContent.Dispose();
+                    startAtContent.Dispose();
                     vehicleId.Dispose();
                     
                 }
@@ -305,21 +302,21 @@ namespace TorsaNor.ViewModels
                 GetPointsResponseModel response = await GetPointsService.GetPointsDetail(TripDetail.Id).ConfigureAwait(true);
                 // The whole response is kept in the shared constants as well as being turned into
                 // positions below.
-                Std.GetCurrentPointsResponseModel = response;
+                ConstantsFiels.GetCurrentPointsResponseModel = response;
                 List<Position> positions = new List<Position>();
                 // A route needs at least two points. With zero or one point, or a null list, the
                 // position list stays empty.
                 if (response.Points != null && response.Points.Count > 1)
                 {
-                        foreach (Point staticlocation in response.Points)
+                        foreach (Point point in response.Points)
                     {
-                            positions.Add(new Position(staticlocation.Latitude, staticlocation.Longitude));
+                            positions.Add(new Position(point.Latitude, point.Longitude));
                     }
                 }
                 
                 // The list is always replaced, even when empty, so positions from an earlier trip
                 // are not carried over.
-                Std.CurrentVehiclePostionList = positions;
+                ConstantsFiels.CurrentVehiclePostionList = positions;
                
                 // The popup opens whether or not any positions were built.
                 await PopupNavigation.Instance.PushAsync(new TripsPlayBackPage(TripDetail), true).ConfigureAwait(true);
